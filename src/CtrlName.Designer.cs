@@ -1,0 +1,296 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace PELDEBEX.Client.Entity.CompanyDetail
+{
+    partial class CtrlName
+    {
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+        private System.Windows.Forms.TableLayoutPanel m_pnlTable;
+        private DevExpress.XtraEditors.TextEdit m_tbName;
+        private DevExpress.XtraEditors.LabelControl m_lblNameTip;
+        private DevExpress.XtraEditors.LabelControl m_lblURLTip;
+        private System.Windows.Forms.Panel m_pnlCategories;
+        private DevExpress.XtraEditors.LabelControl m_tbCategories;
+        private DevExpress.XtraEditors.SimpleButton m_btnSelectCategory;
+        private DevExpress.XtraEditors.LabelControl m_lblCategoryTip;
+        private System.Windows.Forms.Panel m_pnlContacts;
+        private DevExpress.XtraEditors.LabelControl m_tbContacts;
+        private DevExpress.XtraEditors.SimpleButton m_btnAddContacts;
+        private DevExpress.XtraEditors.LabelControl m_lblContactsTip;
+        private DevExpress.XtraEditors.LabelControl m_lblIsPurchasedTip;
+        private Panel m_pnlPriority;
+        private DevExpress.XtraEditors.LabelControl labelControl1;
+        private DevExpress.XtraEditors.CheckEdit m_cbIsPurchased;
+        private DevExpress.XtraEditors.SpinEdit spinEdit1;
+        private DevExpress.XtraEditors.TextEdit m_tbURL;
+
+        #region Component Designer generated code
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            m_pnlTable = new System.Windows.Forms.TableLayoutPanel();
+            m_pnlContacts = new System.Windows.Forms.Panel();
+            m_tbContacts = new DevExpress.XtraEditors.LabelControl();
+            m_btnAddContacts = new DevExpress.XtraEditors.SimpleButton();
+            m_lblNameTip = new DevExpress.XtraEditors.LabelControl();
+            m_tbURL = new DevExpress.XtraEditors.TextEdit();
+            m_lblURLTip = new DevExpress.XtraEditors.LabelControl();
+            m_lblContactsTip = new DevExpress.XtraEditors.LabelControl();
+            m_pnlCategories = new System.Windows.Forms.Panel();
+            m_tbCategories = new DevExpress.XtraEditors.LabelControl();
+            m_btnSelectCategory = new DevExpress.XtraEditors.SimpleButton();
+            m_lblCategoryTip = new DevExpress.XtraEditors.LabelControl();
+            m_lblIsPurchasedTip = new DevExpress.XtraEditors.LabelControl();
+            m_pnlPriority = new Panel();
+            spinEdit1 = new DevExpress.XtraEditors.SpinEdit();
+            labelControl1 = new DevExpress.XtraEditors.LabelControl();
+            m_cbIsPurchased = new DevExpress.XtraEditors.CheckEdit();
+            m_tbName = new DevExpress.XtraEditors.TextEdit();
+            m_pnlTable.SuspendLayout();
+            m_pnlContacts.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)m_tbURL.Properties).BeginInit();
+            m_pnlCategories.SuspendLayout();
+            m_pnlPriority.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)spinEdit1.Properties).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)m_cbIsPurchased.Properties).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)m_tbName.Properties).BeginInit();
+            SuspendLayout();
+            // 
+            // m_pnlTable
+            // 
+            m_pnlTable.ColumnCount = 4;
+            m_pnlTable.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 100F));
+            m_pnlTable.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+            m_pnlTable.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 32F));
+            m_pnlTable.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 135F));
+            m_pnlTable.Controls.Add(m_pnlContacts, 1, 3);
+            m_pnlTable.Controls.Add(m_lblNameTip, 0, 0);
+            m_pnlTable.Controls.Add(m_tbURL, 1, 1);
+            m_pnlTable.Controls.Add(m_lblURLTip, 0, 1);
+            m_pnlTable.Controls.Add(m_lblContactsTip, 0, 4);
+            m_pnlTable.Controls.Add(m_pnlCategories, 1, 4);
+            m_pnlTable.Controls.Add(m_lblCategoryTip, 0, 3);
+            m_pnlTable.Controls.Add(m_lblIsPurchasedTip, 0, 2);
+            m_pnlTable.Controls.Add(m_pnlPriority, 1, 2);
+            m_pnlTable.Controls.Add(m_tbName, 1, 0);
+            m_pnlTable.Dock = DockStyle.Fill;
+            m_pnlTable.Location = new Point(0, 0);
+            m_pnlTable.Margin = new Padding(0);
+            m_pnlTable.Name = "m_pnlTable";
+            m_pnlTable.RowCount = 6;
+            m_pnlTable.RowStyles.Add(new RowStyle(SizeType.Absolute, 26F));
+            m_pnlTable.RowStyles.Add(new RowStyle(SizeType.Absolute, 26F));
+            m_pnlTable.RowStyles.Add(new RowStyle(SizeType.Absolute, 26F));
+            m_pnlTable.RowStyles.Add(new RowStyle(SizeType.Absolute, 26F));
+            m_pnlTable.RowStyles.Add(new RowStyle(SizeType.Absolute, 26F));
+            m_pnlTable.RowStyles.Add(new RowStyle(SizeType.Absolute, 5F));
+            m_pnlTable.Size = new Size(710, 135);
+            m_pnlTable.TabIndex = 1;
+            // 
+            // m_pnlContacts
+            // 
+            m_pnlContacts.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            m_pnlContacts.Controls.Add(m_tbContacts);
+            m_pnlContacts.Controls.Add(m_btnAddContacts);
+            m_pnlContacts.Location = new Point(100, 78);
+            m_pnlContacts.Margin = new Padding(0);
+            m_pnlContacts.Name = "m_pnlContacts";
+            m_pnlContacts.Size = new Size(443, 26);
+            m_pnlContacts.TabIndex = 3;
+            // 
+            // m_tbContacts
+            // 
+            m_tbContacts.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            m_tbContacts.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
+            m_tbContacts.Location = new Point(126, 8);
+            m_tbContacts.Margin = new Padding(0);
+            m_tbContacts.Name = "m_tbContacts";
+            m_tbContacts.Size = new Size(317, 13);
+            m_tbContacts.TabIndex = 1;
+            // 
+            // m_btnAddContacts
+            // 
+            m_btnAddContacts.Appearance.BackColor = Color.Transparent;
+            m_btnAddContacts.Appearance.Options.UseBackColor = true;
+            m_btnAddContacts.ButtonStyle = DevExpress.XtraEditors.Controls.BorderStyles.HotFlat;
+            m_btnAddContacts.Location = new Point(0, 0);
+            m_btnAddContacts.Margin = new Padding(0);
+            m_btnAddContacts.Name = "m_btnAddContacts";
+            m_btnAddContacts.Size = new Size(109, 23);
+            m_btnAddContacts.TabIndex = 0;
+            m_btnAddContacts.Text = "Select Contacts";
+            // 
+            // m_lblNameTip
+            // 
+            m_lblNameTip.Anchor = AnchorStyles.Left;
+            m_lblNameTip.Location = new Point(0, 6);
+            m_lblNameTip.Margin = new Padding(0);
+            m_lblNameTip.Name = "m_lblNameTip";
+            m_lblNameTip.Size = new Size(79, 13);
+            m_lblNameTip.TabIndex = 2;
+            m_lblNameTip.Text = @"Company name";
+            // 
+            // m_tbURL
+            // 
+            m_tbURL.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            m_tbURL.Location = new Point(100, 29);
+            m_tbURL.Margin = new Padding(0, 3, 0, 3);
+            m_tbURL.Name = "m_tbURL";
+            m_tbURL.Size = new Size(443, 20);
+            m_tbURL.TabIndex = 2;
+            // 
+            // m_lblURLTip
+            // 
+            m_lblURLTip.Anchor = AnchorStyles.Left;
+            m_lblURLTip.Location = new Point(0, 32);
+            m_lblURLTip.Margin = new Padding(0);
+            m_lblURLTip.Name = "m_lblURLTip";
+            m_lblURLTip.Size = new Size(43, 13);
+            m_lblURLTip.TabIndex = 4;
+            m_lblURLTip.Text = "Website";
+            // 
+            // m_lblContactsTip
+            // 
+            m_lblContactsTip.Anchor = AnchorStyles.Left;
+            m_lblContactsTip.Location = new Point(0, 110);
+            m_lblContactsTip.Margin = new Padding(0);
+            m_lblContactsTip.Name = "m_lblContactsTip";
+            m_lblContactsTip.Size = new Size(56, 13);
+            m_lblContactsTip.TabIndex = 12;
+            m_lblContactsTip.Text = "Contact(s)";
+            // 
+            // m_pnlCategories
+            // 
+            m_pnlCategories.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            m_pnlCategories.Controls.Add(m_tbCategories);
+            m_pnlCategories.Controls.Add(m_btnSelectCategory);
+            m_pnlCategories.Location = new Point(100, 104);
+            m_pnlCategories.Margin = new Padding(0);
+            m_pnlCategories.Name = "m_pnlCategories";
+            m_pnlCategories.Size = new Size(443, 26);
+            m_pnlCategories.TabIndex = 4;
+            // 
+            // m_tbCategories
+            // 
+            m_tbCategories.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            m_tbCategories.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
+            m_tbCategories.Location = new Point(126, 5);
+            m_tbCategories.Margin = new Padding(0);
+            m_tbCategories.Name = "m_tbCategories";
+            m_tbCategories.Size = new Size(317, 13);
+            m_tbCategories.TabIndex = 11;
+            // 
+            // m_btnSelectCategory
+            // 
+            m_btnSelectCategory.Appearance.BackColor = Color.Transparent;
+            m_btnSelectCategory.Appearance.Options.UseBackColor = true;
+            m_btnSelectCategory.ButtonStyle = DevExpress.XtraEditors.Controls.BorderStyles.HotFlat;
+            m_btnSelectCategory.Location = new Point(0, 0);
+            m_btnSelectCategory.Margin = new Padding(0);
+            m_btnSelectCategory.Name = "m_btnSelectCategory";
+            m_btnSelectCategory.Size = new Size(109, 23);
+            m_btnSelectCategory.TabIndex = 13;
+            m_btnSelectCategory.Text = "Select Categories";
+            // 
+            // m_lblCategoryTip
+            // 
+            m_lblCategoryTip.Anchor = AnchorStyles.Left;
+            m_lblCategoryTip.Location = new Point(0, 84);
+            m_lblCategoryTip.Margin = new Padding(0);
+            m_lblCategoryTip.Name = "m_lblCategoryTip";
+            m_lblCategoryTip.Size = new Size(47, 13);
+            m_lblCategoryTip.TabIndex = 16;
+            m_lblCategoryTip.Text = @"Category";
+            // 
+            // m_lblIsPurchasedTip
+            // 
+            m_lblIsPurchasedTip.Anchor = AnchorStyles.Left;
+            m_lblIsPurchasedTip.Location = new Point(0, 58);
+            m_lblIsPurchasedTip.Margin = new Padding(0);
+            m_lblIsPurchasedTip.Name = "m_lblIsPurchasedTip";
+            m_lblIsPurchasedTip.Size = new Size(54, 13);
+            m_lblIsPurchasedTip.TabIndex = 4;
+            m_lblIsPurchasedTip.Text = "Purchased";
+            // 
+            // m_pnlPriority
+            // 
+            m_pnlPriority.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            m_pnlPriority.Controls.Add(spinEdit1);
+            m_pnlPriority.Controls.Add(labelControl1);
+            m_pnlPriority.Controls.Add(m_cbIsPurchased);
+            m_pnlPriority.Location = new Point(100, 52);
+            m_pnlPriority.Margin = new Padding(0);
+            m_pnlPriority.Name = "m_pnlPriority";
+            m_pnlPriority.Size = new Size(443, 26);
+            m_pnlPriority.TabIndex = 17;
+            // 
+            // spinEdit1
+            // 
+            spinEdit1.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            spinEdit1.EditValue = new decimal(new int[] { 0, 0, 0, 0 });
+            spinEdit1.Location = new Point(180, 2);
+            spinEdit1.Name = "spinEdit1";
+            spinEdit1.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] { new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo) });
+            spinEdit1.Size = new Size(263, 20);
+            spinEdit1.TabIndex = 10;
+            // 
+            // labelControl1
+            // 
+            labelControl1.Anchor = AnchorStyles.Left;
+            labelControl1.Location = new Point(82, 6);
+            labelControl1.Margin = new Padding(0, 3, 0, 3);
+            labelControl1.Name = "labelControl1";
+            labelControl1.Size = new Size(84, 13);
+            labelControl1.TabIndex = 9;
+            labelControl1.Text = "Priority";
+            // 
+            // m_cbIsPurchased
+            // 
+            m_cbIsPurchased.Location = new Point(0, 2);
+            m_cbIsPurchased.Margin = new Padding(0);
+            m_cbIsPurchased.Name = "m_cbIsPurchased";
+            m_cbIsPurchased.Properties.Caption = "";
+            m_cbIsPurchased.Size = new Size(20, 20);
+            m_cbIsPurchased.TabIndex = 8;
+            // 
+            // m_tbName
+            // 
+            m_tbName.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            m_tbName.Location = new Point(100, 3);
+            m_tbName.Margin = new Padding(0, 3, 0, 3);
+            m_tbName.Name = "m_tbName";
+            m_tbName.Size = new Size(443, 20);
+            m_tbName.TabIndex = 1;
+            // 
+            // CtrlName
+            // 
+            AutoScaleDimensions = new SizeF(6F, 13F);
+            AutoScaleMode = AutoScaleMode.Font;
+            Controls.Add(m_pnlTable);
+            Margin = new Padding(0);
+            Name = "CtrlName";
+            Size = new Size(710, 135);
+            m_pnlTable.ResumeLayout(false);
+            m_pnlTable.PerformLayout();
+            m_pnlContacts.ResumeLayout(false);
+            ((System.ComponentModel.ISupportInitialize)m_tbURL.Properties).EndInit();
+            m_pnlCategories.ResumeLayout(false);
+            m_pnlPriority.ResumeLayout(false);
+            m_pnlPriority.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)spinEdit1.Properties).EndInit();
+            ((System.ComponentModel.ISupportInitialize)m_cbIsPurchased.Properties).EndInit();
+            ((System.ComponentModel.ISupportInitialize)m_tbName.Properties).EndInit();
+            ResumeLayout(false);
+        }
+
+        #endregion
+    }
+}
