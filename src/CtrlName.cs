@@ -229,8 +229,8 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
 
             String[] temp = ((List<string>)categories).ToArray();
-            // An empty list shows as an empty string. The names are joined with no separator.
-            m_tbCategories.Text = temp.Length == 0 ? string.Empty : string.Join("", temp);
+            // An empty list shows as an empty string. The names are joined with ", ".
+            m_tbCategories.Text = temp.Length == 0 ? string.Empty : string.Join(", ", temp);
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
 
             String[] temp = ((List<string>)contacts).ToArray();
-            m_tbContacts.Text = temp.Length == 0 ? string.Empty : string.Join("", temp);
+            m_tbContacts.Text = temp.Length == 0 ? string.Empty : string.Join(", ", temp);
         }
         #endregion
         public override CompanyDetailData Data

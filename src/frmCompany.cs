@@ -1389,7 +1389,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             this.btnApply.Text = LanguageService.GetString("&Save");
             this.btnCancel.Text = LanguageService.GetString("Cancel");
             // A doubled ampersand shows as a literal "&" instead of a mnemonic.
-            this.btnApplyAndClose.Text = LanguageService.GetString("Save && &&Close");
+            this.btnApplyAndClose.Text = LanguageService.GetString("Save && &Close");
             this.chkTopMost.Text = LanguageService.GetString("&Always on Top");
         }
 

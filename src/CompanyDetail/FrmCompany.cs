@@ -42,10 +42,13 @@ using PELDEBEX.ServerCluster.Server;
 using PELDEBEX.ServerCluster.Task;
 
 using log4net;
+using EntityType = PELDEBEX.ServerCluster.Object.EntityType;
 #endregion Using Directives
 
 namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 {
+	using Entity = PELDEBEX.ServerCluster.Object.Entity;
+
 	/// <summary>
 	/// Form for editing an Company.
 	/// </summary>
@@ -78,7 +81,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 				EntityItemEvents.UpdateEntityItem -= new UpdateEntityItemEventHandler(CompanyEvents_UpdateCompany);
 				EntityItemEvents.RemoveEntityItem -= new RemoveEntityItemEventHandler(EntityItemEvents_RemoveEntityItem);
 				ModuleInfoCollection.DefaultModule.RemoveSupportedEvent("Default.EventKeys.EntityNameChanged", OnEntityNameChanged);
-				 LanguageService.OnLanguageChanged -= LanguageService_OnLanguageChanged;
+				 LanguageService.LanguageChanged -= LanguageService_OnLanguageChanged;
 				if (components != null)
 				{
 					components.Dispose();
@@ -391,7 +394,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			// Load the Capture module...
 			// Get the company item...
 			IEntityItem company =
-				Shared.CommonDB.GetEntityItem(new EntityBase(EntityType.Company, m_companyLong.Company.Id));
+				Shared.CommonDB.GetEntityItem(new Entity(EntityType.Company, m_companyLong.Company.Id));
 			ModuleInfo moduleInfo = ModuleInfoCollection.InstanceOf()["Recording.Capture.Modules.frmCapture"];
 			IModule module = moduleInfo.CreateModule();
 			module.PerformAction(
@@ -405,7 +408,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 					EntityRelationType.Detail
 				)
 			);
-			Library.FormLibrary.Common.centerFormStartPosition((Form)module, Global.Global.FrmMain);
+			Library.FormLibrary.Common.CenterFormStartPosition((Form)module, Global.Global.FrmMain);
 			module.ShowUI(false, null);
 		}
 	
@@ -420,7 +423,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 				return;
 
 			IEntityItem entityItem =
-				Shared.CommonDB.GetEntityItem(new EntityBase(EntityType.Company, m_companyLong.Company.Id));
+				Shared.CommonDB.GetEntityItem(new Entity(EntityType.Company, m_companyLong.Company.Id));
 
 			AsyncWorker<IEntityItem[], string> printWorker = new PrintWorker();
 			printWorker.WorkerCompleted += new AsyncWorker<IEntityItem[], string>.WorkerCompletedDelegate(m_printWorker_WorkerCompleted);
@@ -500,7 +503,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 				}
 				MSWordTemplateLong templateLong = ServerProvider.Server.MSWordTemplateDB.Read(MSWordTemplate.instanceOf().MSWordTemplateId);
 				// Get the company item...
-				IEntityItem company = Shared.CommonDB.GetEntityItem(new EntityBase(EntityType.Company,
+				IEntityItem company = Shared.CommonDB.GetEntityItem(new Entity(EntityType.Company,
 					m_companyLong.Company.Id));
 
 				MSWordDocument msWordDocument = new MSWordDocument();
@@ -534,7 +537,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 					m_companyLong.PostAddresses.Where(t => t.IsDefault == true).First();
 
 				IEntityItem company =
-					Shared.CommonDB.GetEntityItem(new EntityBase(EntityType.Company,
+					Shared.CommonDB.GetEntityItem(new Entity(EntityType.Company,
 						m_companyLong.Company.Id));
 
 				Actions.PerformAction("Main.Shell.Modules.frmMain",
@@ -602,15 +605,15 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			if (!CheckExistingCompany())
 				return;
 
-			List<EntityBase> businessEntity = new List<EntityBase>();
-			businessEntity.Add(new EntityBase(EntityType.Company, m_companyLong.Company.Id));
+			List<Entity> businessEntity = new List<Entity>();
+			businessEntity.Add(new Entity(EntityType.Company, m_companyLong.Company.Id));
 
 			// Get email address
-			PELDEBEX.ServerCluster.Property.EmailAddress emailAddress = Shared.EmailAddressDB.ReadDefault(new EntityBase(EntityType.Company, m_companyLong.Company.Id));
+			PELDEBEX.ServerCluster.Property.EmailAddress emailAddress = Shared.EmailAddressDB.ReadDefault(new Entity(EntityType.Company, m_companyLong.Company.Id));
 			
 			// Create the default recipient
 			string recipient = emailAddress == null ? null :
-				Library.ClientLibrary.EmailAddress.GetEmailAddress(Shared.GetEntityName(new EntityBase(EntityType.Company, m_companyLong.Company.Id)), emailAddress.Address);
+				string.Format("{0} <{1}>", Shared.GetEntityName(new Entity(EntityType.Company, m_companyLong.Company.Id)), emailAddress.Email);
 
 			// Invoke a new email...
 			
@@ -630,14 +633,14 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			if (!CheckExistingCompany())
 				return;
 
-			List<EntityBase> businessEntity = new List<EntityBase>();
-			businessEntity.Add(new EntityBase(EntityType.Company, m_companyLong.Company.Id));
+			List<Entity> businessEntity = new List<Entity>();
+			businessEntity.Add(new Entity(EntityType.Company, m_companyLong.Company.Id));
 
 			string subject = string.Format("{0} - {1} ", LanguageService.GetString("Common.Entity.Appointment"), m_companyLong.Company.CompanyName);
 			
-			PELDEBEX.ServerCluster.Property.EmailAddress emailAddress = Shared.EmailAddressDB.ReadDefault(new EntityBase(EntityType.Company, m_companyLong.Company.Id));
+			PELDEBEX.ServerCluster.Property.EmailAddress emailAddress = Shared.EmailAddressDB.ReadDefault(new Entity(EntityType.Company, m_companyLong.Company.Id));
 			
-			string recipient = emailAddress == null ? string.Empty : Library.ClientLibrary.EmailAddress.GetEmailAddress(Shared.GetEntityName(new EntityBase(EntityType.Company, m_companyLong.Company.Id)), emailAddress.Address);
+			string recipient = emailAddress == null ? string.Empty : string.Format("{0} <{1}>", Shared.GetEntityName(new Entity(EntityType.Company, m_companyLong.Company.Id)), emailAddress.Email);
 
 			// Invoke a new appointment...
 			Actions.PerformAction(
@@ -656,8 +659,8 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			if (!CheckExistingCompany())
 				return;
 
-			List<EntityBase> businessEntity = new List<EntityBase>();
-			businessEntity.Add(new EntityBase(EntityType.Company, m_companyLong.Company.Id));
+			List<Entity> businessEntity = new List<Entity>();
+			businessEntity.Add(new Entity(EntityType.Company, m_companyLong.Company.Id));
 
 			string subject = string.Format("{0} - {1}", LanguageService.GetString("Common.Entity.Note"), m_companyLong.Company.CompanyName);
 
@@ -677,8 +680,8 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			if (!CheckExistingCompany())
 				return;
 
-			List<EntityBase> businessEntity = new List<EntityBase>();
-			businessEntity.Add(new EntityBase(EntityType.Company, m_companyLong.Company.Id));
+			List<Entity> businessEntity = new List<Entity>();
+			businessEntity.Add(new Entity(EntityType.Company, m_companyLong.Company.Id));
 
 			string subject = string.Format("{0} - {1}", LanguageService.GetString("Common.Entity.Task"), m_companyLong.Company.CompanyName);
 
@@ -696,8 +699,8 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			if (!CheckExistingCompany())
 				return;
 
-			List<EntityBase> businessEntity = new List<EntityBase>();
-			businessEntity.Add(new EntityBase(EntityType.Company, m_companyLong.Company.Id));
+			List<Entity> businessEntity = new List<Entity>();
+			businessEntity.Add(new Entity(EntityType.Company, m_companyLong.Company.Id));
 
 			Actions.PerformAction(
 				"Opportunity.Editor.Modules.OpportunityEditor",
@@ -753,7 +756,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			EntityItemEvents.UpdateEntityItem +=
 				new UpdateEntityItemEventHandler(CompanyEvents_UpdateCompany);
 			EntityItemEvents.RemoveEntityItem += new RemoveEntityItemEventHandler(EntityItemEvents_RemoveEntityItem);
-			LanguageService.OnLanguageChanged += LanguageService_OnLanguageChanged;
+			LanguageService.LanguageChanged += LanguageService_OnLanguageChanged;
 		}
 
 		/// <summary>
@@ -765,7 +768,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			{
 				// A missing or empty setting keeps the designer's tab caption. Errors are only
 				// logged.
-				ServerSetting setting = m_server.ServerAppSettingDB.Get("CustomFieldTabName");
+				ServerSetting setting = m_server.ServerSettingDB.Get("CustomFieldTabName");
 				if (setting != null && !String.IsNullOrEmpty(setting.Value))
 					m_tpgCustomFields.Text = setting.Value;
 			}
@@ -809,11 +812,11 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			m_companyLong.Company.CheckoutUserId = Global.Global.LoginUserId;
 			m_companyLong.Company.OwnerId = Global.Global.LoginUserId;
 
-			m_companyLong.OwnerEntity = new EntityBase(EntityType.User, args.UserId);
+			m_companyLong.OwnerEntity = new Entity(EntityType.User, args.UserId);
 
 			// When the parent is a user, BusinessEntities is not set from the parent.
 			if (args.ParentEntity.EntityType != EntityType.User)
-				m_companyLong.BusinessEntities = new EntityBase[] { args.ParentEntity.Entity };
+				m_companyLong.BusinessEntities = new Entity[] { args.ParentEntity.Entity };
 
 			// If the parent is an account, get any contact relation(s).
 			bool blnAllowShareContactsCompanies = false;
@@ -825,12 +828,12 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			// set just above.
 			if (args.ParentEntity.Entity.EntityType == EntityType.Account && blnAllowShareContactsCompanies)
 			{
-				List<EntityBase> lstBusinessEntities = new List<EntityBase>();
+				List<Entity> lstBusinessEntities = new List<Entity>();
 				lstBusinessEntities.Add(args.ParentEntity.Entity);
 				Guid[] contactIds = Shared.EntityRelationDB.ListAllIds(EntityType.Account, args.ParentEntity.Entity.Id, EntityType.Contact, EntityRelationType.Detail);
 				foreach (Guid contactId in contactIds)
 				{
-					lstBusinessEntities.Add(new EntityBase(EntityType.Contact, contactId));
+					lstBusinessEntities.Add(new Entity(EntityType.Contact, contactId));
 				}
 				m_companyLong.BusinessEntities = lstBusinessEntities.ToArray();
 			}
@@ -911,16 +914,16 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			Guid[] accounts = Shared.EntityRelationDB.ListAllIds(EntityType.Company,
 					m_companyLong.Company.Id, EntityType.Account, EntityRelationType.Detail);
 
-			List<EntityBase> lstBusinessEntities = new List<EntityBase>();
+			List<Entity> lstBusinessEntities = new List<Entity>();
 			if (contacts != null)
 			{
 				foreach (Guid id in contacts)
-					lstBusinessEntities.Add(new EntityBase(EntityType.Contact, id));
+					lstBusinessEntities.Add(new Entity(EntityType.Contact, id));
 			}
 			if (accounts != null)
 			{
 				foreach (Guid id in accounts)
-					lstBusinessEntities.Add(new EntityBase(EntityType.Account, id));
+					lstBusinessEntities.Add(new Entity(EntityType.Account, id));
 			}
 			m_companyLong.BusinessEntities = lstBusinessEntities.ToArray();
 		}
@@ -1024,19 +1027,19 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			if (m_isLoadingData)
 				return;
 
-			m_lblEntityType.Text = Library.ClientLibrary.Entity.GetCurrentEntityName(EntityType.Company, true, true);
+			m_lblEntityType.Text = Library.ClientLibrary.Entity.GetEntityName(EntityType.Company, true, true);
 
 			if (String.IsNullOrEmpty(m_companyName))
 			{
 				if (m_isModified)
 				{
 					m_lblEntityName.Text = "Untitled *";
-					Text = string.Format(LanguageService.GetString("Common.Form.Detail.Title.Modified"), Library.ClientLibrary.Entity.GetCurrentEntityName(EntityType.Company, true, true));
+					Text = string.Format(LanguageService.GetString("Common.Form.Detail.Title.Modified"), Library.ClientLibrary.Entity.GetEntityName(EntityType.Company, true, true));
 				}
 				else
 				{
 					m_lblEntityName.Text = "Untitled";
-					Text = string.Format(LanguageService.GetString("Common.Form.Detail.Title.Untitled"), Library.ClientLibrary.Entity.GetCurrentEntityName(EntityType.Company, true, true));
+					Text = string.Format(LanguageService.GetString("Common.Form.Detail.Title.Untitled"), Library.ClientLibrary.Entity.GetEntityName(EntityType.Company, true, true));
 				}
 			}
 			else
@@ -1161,7 +1164,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			// the changes. The record is checked in only if the form really closes.
 			if (m_isModified)
 			{
-				string strMessage = string.Format(LanguageService.GetString("Common.Message.3"), Library.ClientLibrary.Entity.GetCurrentEntityName(EntityType.Company, true, false));
+				string strMessage = string.Format(LanguageService.GetString("Common.Message.3"), Library.ClientLibrary.Entity.GetEntityName(EntityType.Company, true, false));
 				string strLastCaption = LanguageService.GetString("Common.Message.4");
 				DialogResult result = PELDEBEXMessageBox.Show(this, strMessage, strLastCaption, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
 				if (result == DialogResult.Yes)
@@ -1354,7 +1357,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 		
 			
 			// Check for duplicate email addresses
-			EntityBase entity;
+			Entity entity;
 			// Duplicate e-mail and duplicate name checks are skipped when the record's id equals
 			// the login contact id. In that branch the owner becomes that company entity instead
 			// of the login user.
@@ -1364,7 +1367,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
                 {
                     for (int i = 0; i < m_companyLong.EmailAddresses.Count; i++)
                     {
-                        entity = Shared.CommonDB.GetEntityFromEmailAddress(Global.Global.LoginUserId, m_companyLong.EmailAddresses[i].Address);
+                        entity = Shared.CommonDB.GetEntitiesFromEmailAddress(Global.Global.LoginUserId, m_companyLong.EmailAddresses[i].Email).FirstOrDefault();
                         // For a new record (empty id), any entity already using the address counts
                         // as a conflict. For an existing record, only a different entity counts,
                         // so the company's own addresses pass. The first conflicting address stops
@@ -1373,7 +1376,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
                                     || (m_companyLong.Company.Id != Guid.Empty && entity != null && (entity.EntityType != EntityType.Company || entity.Id != m_companyLong.Company.Id)))
                         {
                             IEntityItem parentItem = Shared.CommonDB.GetEntityItem(entity);
-                            string type = Library.ClientLibrary.Entity.GetCurrentEntityName(entity.EntityType, true, false);
+                            string type = Library.ClientLibrary.Entity.GetEntityName(entity.EntityType, true, false);
                             PELDEBEXMessageBox.Show(this, string.Format(LanguageService.GetString("Common.Message.38"), type, parentItem.Name),
                                 LanguageService.GetString("Common.Message.2"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             return false;
@@ -1392,25 +1395,25 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 				{
 					if (PELDEBEXMessageBox.Show(this,
 						string.Format(LanguageService.GetString("Common.Message.36"),
-									  Library.ClientLibrary.Entity.GetCurrentEntityName(EntityType.Company, true, true),
+									  Library.ClientLibrary.Entity.GetEntityName(EntityType.Company, true, true),
 									  m_companyLong.Company.CompanyName,
-									  Library.ClientLibrary.Entity.GetCurrentEntityName(EntityType.Company, true, false)),
+									  Library.ClientLibrary.Entity.GetEntityName(EntityType.Company, true, false)),
 						LanguageService.GetString("Common.Message.1"),
 						MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) != DialogResult.Yes)
 						return false;
 				}
-				m_companyLong.OwnerEntity = new EntityBase(EntityType.User, Global.Global.LoginUserId);
+				m_companyLong.OwnerEntity = new Entity(EntityType.User, Global.Global.LoginUserId);
 			}
 			else
 			{
-				m_companyLong.OwnerEntity = new EntityBase(EntityType.Company, Global.Global.LoginContactId);
+				m_companyLong.OwnerEntity = new Entity(EntityType.Company, Global.Global.LoginContactId);
 			}
 
 			// Save data
 			try
 			{
-				// TopMost is forced on during the insert or update and reset in both the catch and
-				// the finally blocks, so it ends up false whatever the checkbox shows.
+				// TopMost is forced on during the insert or update and put back to what the checkbox
+				// shows in both the catch and the finally blocks.
 				this.TopMost = true;
 				if (m_mode == Mode.New)
 				{
@@ -1429,14 +1432,14 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			catch (Exception ex)
 			{
 				m_logger.Error("Failed to save company!", ex);
-				this.TopMost = false;
+				this.TopMost = m_chkTopMost.Checked;
 				PELDEBEXMessageBox.Show(ex.Message, LanguageService.GetString("Common.Error"));
 				return false;
 			}
 			finally
 			{
 				Application.DoEvents();
-				this.TopMost = false;
+				this.TopMost = m_chkTopMost.Checked;
 			}
 
 			// The flags are cleared only after a successful write, so the closing prompt will not
@@ -1502,9 +1505,10 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 
 			try
 			{
-				// The re-read record is not assigned to m_companyLong. The LoadData calls below
-				// repaint from the data the form already holds.
-				CompanyLong companyLongNew = m_server.CompanyDB.Read(entityItem.Id);
+				// The re-read record and its links replace what the form holds, so the LoadData calls
+				// below repaint from the stored data.
+				m_companyLong = m_server.CompanyDB.Read(entityItem.Id);
+				LoadBusinessEntities();
 			}
 			catch (Exception ex)
 			{
