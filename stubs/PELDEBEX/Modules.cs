@@ -22,7 +22,7 @@ namespace PELDEBEX.Client.Framework.Shell
     public class PickerForm : BaseForm
     {
         protected readonly CheckedListBox Items = new CheckedListBox { Name = "lstItems", Dock = DockStyle.Fill, CheckOnClick = true };
-        protected readonly FlowLayoutPanel Bottom = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
+        protected readonly FlowLayoutPanel ButtonBar = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
 
         protected PickerForm(string caption, IEnumerable<IEntityItem> items)
         {
@@ -31,9 +31,9 @@ namespace PELDEBEX.Client.Framework.Shell
             FormBorderStyle = FormBorderStyle.FixedDialog;
             var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
             var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            Bottom.Controls.AddRange(new Control[] { cancel, ok });
+            ButtonBar.Controls.AddRange(new Control[] { cancel, ok });
             Controls.Add(Items);
-            Controls.Add(Bottom);
+            Controls.Add(ButtonBar);
             AcceptButton = ok;
             CancelButton = cancel;
             foreach (IEntityItem item in items) Items.Items.Add(item);
