@@ -61,6 +61,7 @@ namespace CompanyDetail.Tests
                 Assert.Equal("Clients/Key accounts", s.Find<LabelControl>("m_tbCategories").Text);
                 Assert.Equal("Company - Northwind Traders Details", s.Form.Text);
                 Assert.False(s.Find<SimpleButton>("btnApply").Enabled);
+                Assert.Equal("Save && &Close", s.Find<SimpleButton>("btnApplyAndClose").Text);
 
                 s.Tab("tabSocialNetwork");
                 Assert.Equal(new[] { "http://facebook.example.com/northwind", "http://twitter.example.com/northwind", "northwind.traders", "http://linkedin.example.com/northwind" },

@@ -41,7 +41,7 @@ namespace CompanyDetail.Tests
         public static readonly Guid Prospects = new Guid("d0000000-0000-0000-0000-000000000005");
 
         public readonly string Folder;
-        public FrmCompany Form;
+        public Form Form;
 
         public Session(string folder = null)
         {
@@ -65,9 +65,16 @@ namespace CompanyDetail.Tests
                 prepare(store.Data);
                 store.Save();
             }
-            Form = (FrmCompany)Program.Open(new[] { "--data", DataFile }.Concat(args).ToArray());
+            Form = Program.Open(new[] { "--data", DataFile }.Concat(args).ToArray());
             Form.Show();
             Pump();
+            return this;
+        }
+
+        /// <summary>Opens the data file without a form, as the older form needs it.</summary>
+        public Session OpenData()
+        {
+            DataStore.Open(DataFile);
             return this;
         }
 
