@@ -32,10 +32,6 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                 {
                     return null;
                 }
-                if (m_Data.Extension == null)
-                {
-                    m_Data.Extension = new CompanyExtension();
-                }
                 foreach (TextEdit editor in m_Editors)
                 {
                     string text = editor.Text.Trim();

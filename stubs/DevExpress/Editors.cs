@@ -299,7 +299,7 @@ namespace DevExpress.XtraEditors
         public AppearanceObject Appearance { get; }
 
         // Horizontal/Default: grow to fit the text; Vertical: wrap within the width and fit the height; None: fixed size.
-        public new LabelAutoSizeMode AutoSizeMode
+        public LabelAutoSizeMode AutoSizeMode
         {
             get => autoSizeMode;
             set

@@ -157,23 +157,17 @@ namespace PELDEBEX.Client.Framework.Generic
 
 namespace PELDEBEX.Client.Framework.Note.Editor.EventArgs
 {
-    public class ComposeNewNoteArgs : System.EventArgs
+    public class ComposeNewNoteArgs : Generic.ComposeArgs
     {
-        public ComposeNewNoteArgs(string subject, IList<ServerEntity> entities, object parent, EntityRelationType relationType) { Subject = subject; Entities = entities; RelationType = relationType; }
-        public string Subject { get; }
-        public IList<ServerEntity> Entities { get; }
-        public EntityRelationType RelationType { get; }
+        public ComposeNewNoteArgs(string subject, IList<ServerEntity> entities, object parent, EntityRelationType relationType) : base(subject, entities, parent, relationType) { }
     }
 }
 
 namespace PELDEBEX.Client.Framework.Opportunity.Editor.EventArgs
 {
-    public class ComposeNewOpportunityArgs : System.EventArgs
+    public class ComposeNewOpportunityArgs : Generic.ComposeArgs
     {
-        public ComposeNewOpportunityArgs(string subject, IList<ServerEntity> entities, object parent, EntityRelationType relationType) { Subject = subject; Entities = entities; RelationType = relationType; }
-        public string Subject { get; }
-        public IList<ServerEntity> Entities { get; }
-        public EntityRelationType RelationType { get; }
+        public ComposeNewOpportunityArgs(string subject, IList<ServerEntity> entities, object parent, EntityRelationType relationType) : base(subject, entities, parent, relationType) { }
     }
 }
 
