@@ -257,28 +257,18 @@ namespace CompanyDetail.Tests
         [InlineData(5, "MSWordDocument: written", "Company Letter - b0000000-0000-0000-0000-000000000001.txt")]
         public void TheActionOnSaveReachesItsModuleWithTheCompany(int action, string module, string arguments)
         {
-            TextWriter console = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try
+            using (var s = Session.Start("load", "Northwind Traders"))
             {
-                using (var s = Session.Start("load", "Northwind Traders"))
-                {
-                    s.Find<CheckEdit>("chkChooseOption").Checked = true;
-                    s.Find<ComboBoxEdit>("cmbChooseOption").SelectedIndex = action;
-                    s.Click("btnApplyAndClose");
+                s.Find<CheckEdit>("chkChooseOption").Checked = true;
+                s.Find<ComboBoxEdit>("cmbChooseOption").SelectedIndex = action;
+                string output = Session.Output(() => s.Click("btnApplyAndClose"));
 
-                    string line = output.ToString().Split('\n').Single(l => l.StartsWith(module));
-                    Assert.Contains(arguments, line);
-                    if (action == 5)
-                    {
-                        Assert.Contains("Dear Northwind Traders,", File.ReadAllText(Path.Combine(s.Folder, "documents", "Company Letter - " + Session.Northwind + ".txt")));
-                    }
+                string line = output.Split('\n').Single(l => l.StartsWith(module));
+                Assert.Contains(arguments, line);
+                if (action == 5)
+                {
+                    Assert.Contains("Dear Northwind Traders,", File.ReadAllText(Path.Combine(s.Folder, "documents", "Company Letter - " + Session.Northwind + ".txt")));
                 }
-            }
-            finally
-            {
-                Console.SetOut(console);
             }
         }
 

@@ -114,22 +114,13 @@ namespace CompanyDetail.Tests
         [Fact]
         public void AnActionOnAnUnsavedCompanyAsksToSaveFirstAndNoRunsNothing()
         {
-            TextWriter console = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try
+            using (var s = Session.Start("new"))
             {
-                using (var s = Session.Start("new"))
-                {
-                    s.Find<CheckEdit>("chkChooseOption").Checked = true;
-                    var dialog = Session.Answer(() => s.Click("btnCancel"), "No").Single();
-                    Assert.Equal("Do you want to save this company ?", dialog.Text);
-                    Assert.DoesNotContain("CreateEmail", output.ToString());
-                }
-            }
-            finally
-            {
-                Console.SetOut(console);
+                s.Find<CheckEdit>("chkChooseOption").Checked = true;
+                Dialog dialog = null;
+                string output = Session.Output(() => dialog = Session.Answer(() => s.Click("btnCancel"), "No").Single());
+                Assert.Equal("Do you want to save this company ?", dialog.Text);
+                Assert.DoesNotContain("CreateEmail", output);
             }
         }
     }

@@ -90,6 +90,23 @@ namespace CompanyDetail.Tests
         /// <summary>The texts of the editors inside a control, e.g. the rows of the emails section.</summary>
         public string[] Texts<T>() where T : Control => All<TextEdit>(Find<T>()).Select(e => e.Text).ToArray();
 
+        /// <summary>What act writes on standard output, where the stand-in modules write the actions they receive.</summary>
+        public static string Output(Action act)
+        {
+            TextWriter console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                act();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
         public static void Pump()
         {
             for (int i = 0; i < 5; i++) Application.DoEvents();
