@@ -267,15 +267,6 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         {
             get
             {
-                string name = m_tbName.Text;
-
-                // When the name box is empty, the stored data is returned without copying any
-                // field values back from the editors.
-                if (string.IsNullOrEmpty(name))
-                {
-                    return this.m_data;
-                }
-
                 m_data.CompanyName = m_tbName.Text == null ? "" : m_tbName.Text.Trim();
                 m_data.Website = m_tbURL.Text == null ? "" : m_tbURL.Text.Trim();
                 m_data.IsPurchased = m_cbIsPurchased.Checked;

@@ -837,7 +837,8 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                     _companyLong.BusinessEntities = data.BusinessEntities;
 
                     // A contact typed in on the details tab is inserted at once and linked to the
-                    // company. This happens even if the company save fails later.
+                    // company. This happens even if the company save fails later; the link is put
+                    // back into the details data, so the contact is inserted only once.
                     if (!string.IsNullOrEmpty(data.NewContactItem.ToString()))
                     {
                         ContactLong newContactLong = new ContactLong()
@@ -869,6 +870,8 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                                 newList[_companyLong.BusinessEntities.Count] = new Entity(PELDEBEX.ServerCluster.Object.EntityType.Contact, contactId);
                                 _companyLong.BusinessEntities = newList;
                             }
+                            data.BusinessEntities = _companyLong.BusinessEntities;
+                            data.NewContactItem = new ContactItem();
                         }
                     }
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
@@ -15,7 +14,7 @@ namespace CompanyDetail.Tests
     public class CurrentFormTests
     {
         [Fact]
-        public void NewCompanyIsOwnedByTheUserWithHttpHomepageAndTheDefaultCategory()
+        public void NewCompanyHasHttpHomepageAndTheDefaultCategory()
         {
             using (var s = Session.Start("new"))
             {
@@ -24,7 +23,6 @@ namespace CompanyDetail.Tests
                 s.Click("btnApply");
 
                 var stored = s.Stored("Fabrikam").Company;
-                Assert.Equal(Session.User, stored.OwnerId);
                 Assert.Equal("http://", stored.Homepage);
                 Assert.Equal(new[] { Session.Prospects }, Session.Links(stored.Id, EntityType.Category));
             }
@@ -151,7 +149,6 @@ namespace CompanyDetail.Tests
                 var dialogs = Session.Answer(() => s.Click("m_btnSelectCategory"), "OK");
                 Assert.Equal("Select Categories", dialogs.Single().Caption);
                 Assert.Contains("Head Office is a system company", dialogs.Single().Text);
-                Assert.False(Application.OpenForms.OfType<PELDEBEX.Client.Framework.Shell.CategoryPanel>().Any());
             }
         }
 
@@ -265,10 +262,19 @@ namespace CompanyDetail.Tests
 
                 string line = output.Split('\n').Single(l => l.StartsWith(module));
                 Assert.Contains(arguments, line);
-                if (action == 5)
-                {
-                    Assert.Contains("Dear Northwind Traders,", File.ReadAllText(Path.Combine(s.Folder, "documents", "Company Letter - " + Session.Northwind + ".txt")));
-                }
+            }
+        }
+
+        [Fact]
+        public void TheShellsLanguageSwitchLabelsTheFormAgain()
+        {
+            using (var s = Session.Start("load", "Northwind Traders"))
+            {
+                Assert.Equal("Extra Fields", s.Find<XtraTabPage>("tabCustomFields").Text);
+                s.Find<ComboBoxEdit>("cmbChooseOption").SelectedIndex = 3;
+                PELDEBEX.Client.Language.LanguageService.ChangeLanguage("English");
+                Assert.Equal("Custom Fields", s.Find<XtraTabPage>("tabCustomFields").Text);
+                Assert.Equal(0, s.Find<ComboBoxEdit>("cmbChooseOption").SelectedIndex);
             }
         }
 

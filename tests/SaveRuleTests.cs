@@ -37,11 +37,11 @@ namespace CompanyDetail.Tests
 
         [Theory]
         [InlineData("Fabrikam", "bad site", "Website is not valid url.")]
-        [InlineData("", "http://fabrikam.example.com", "You must fill out the Company field.")]
+        [InlineData("", "http://northwind.example.com", "You must fill out the Company field.")]
         [InlineData("Fabrikam", "office@contoso.example.com", "Email address already in use by\nCompany : Contoso Ltd")]
         public void AnInvalidWebsiteAnEmptyNameOrAnEmailOfAnotherCompanyStopTheSave(string name, string value, string message)
         {
-            using (var s = Session.Start(data => data.Administration.MandatoryFields.Clear(), "new"))
+            using (var s = Session.Start(data => data.Administration.MandatoryFields.Clear(), name == "" ? new[] { "load", "Northwind Traders" } : new[] { "new" }))
             {
                 s.Edit("m_tbName").Text = name;
                 if (value.Contains("@"))
@@ -55,6 +55,31 @@ namespace CompanyDetail.Tests
                 }
                 Assert.Equal(message, Session.Answer(() => s.Click("btnApply"), "OK").Single().Text);
                 Assert.Equal(3, s.Data.Companies.Count);
+                Assert.NotNull(s.Stored("Northwind Traders"));
+            }
+        }
+
+        [Fact]
+        public void ANewContactIsInsertedOnceWhenTheFirstSaveIsRefused()
+        {
+            using (var s = Session.Start("new"))
+            {
+                s.Edit("m_tbName").Text = "Acme";
+                Session.Answer(() => s.Click("m_btnAddContacts"), dialog =>
+                {
+                    Session.Find<System.Windows.Forms.TextBox>(dialog, "txtFirstName").Text = "Jane";
+                    Session.Find<System.Windows.Forms.TextBox>(dialog, "txtLastName").Text = "Roe";
+                }, "OK");
+                var emails = s.Find<PELDEBEX.Client.Entity.CompanyDetail.CtrlEmails>();
+                Session.All<System.Windows.Forms.Button>(emails).Single().PerformClick();
+                TextEdit email = Session.All<TextEdit>(emails).Single();
+                email.Text = "info@northwind.example.com";
+                Assert.Single(Session.Answer(() => s.Click("btnApply"), "OK"));
+                email.Text = "info@acme.example.com";
+                s.Click("btnApply");
+
+                Guid jane = s.Data.Contacts.Single(c => c.FirstName == "Jane" && c.LastName == "Roe").Id;
+                Assert.Equal(new[] { jane }, Session.Links(s.Stored("Acme").Company.Id, EntityType.Contact));
             }
         }
 

@@ -11,9 +11,6 @@ namespace DevExpress.XtraTab
 
     public class TabPageChangedEventArgs : EventArgs
     {
-        public TabPageChangedEventArgs(XtraTabPage prevPage, XtraTabPage page) { PrevPage = prevPage; Page = page; }
-        public XtraTabPage PrevPage { get; }
-        public XtraTabPage Page { get; }
     }
 
     public class PageAppearance
@@ -109,9 +106,8 @@ namespace DevExpress.XtraTab
         {
             XtraTabPage page = SelectedTabPage;
             if (page == current) return;
-            XtraTabPage prev = current;
             current = page;
-            SelectedPageChanged?.Invoke(this, new TabPageChangedEventArgs(prev, page));
+            SelectedPageChanged?.Invoke(this, new TabPageChangedEventArgs());
         }
 
         protected override void OnControlAdded(ControlEventArgs e)

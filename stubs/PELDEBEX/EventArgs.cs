@@ -1,5 +1,5 @@
-// Stand-in for the client shell's action arguments (PELDEBEX.Client.Framework.*.EventArgs): what one module
-// hands another with an action. Plain holders of what the caller passed.
+// Stand-in for the client shell's action arguments (PELDEBEX.Client.Framework.*.EventArgs, .Common, .Task, .Generic with Generic.StandardKeys) and its Main.Shell.Types enums:
+// what one module hands another with an action. Plain holders of what the caller passed.
 using System;
 using System.Collections.Generic;
 using PELDEBEX.Client.Framework.Business;

@@ -1,4 +1,4 @@
-// Stand-in for the client shell's module framework (PELDEBEX.Client.Framework): the module registry,
+// Stand-in for the client shell's module framework (PELDEBEX.Client.Framework, .Attributes): the module registry,
 // actions between modules, and BaseForm, the base of a screen that is a module.
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
-// Stand-in for the CRM server (PELDEBEX.ServerCluster.*): it keeps the data in memory, loads it from an XML
-// data file and writes it back after every change. Reads hand out copies, so edits reach the store only
-// through an insert or update.
+// Stand-in for the CRM server (PELDEBEX.ServerCluster.*) and the client's way to it (PELDEBEX.Client.Access.Proxy.ServerProvider):
+// it keeps the data in memory, loads it from an XML data file and writes it back after every change. Reads
+// hand out copies, so edits reach the store only through an insert or update.
 using System;
 using System.Collections.Generic;
 using System.IO;

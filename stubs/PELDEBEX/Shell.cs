@@ -1,5 +1,4 @@
-// Stand-in for the client shell's language service, its global state and its form library
-// (PELDEBEX.Client.Language, PELDEBEX.Client.Global, PELDEBEX.Library.*, PELDEBEX.Utils.*).
+// Stand-in for the client shell's language service, global state, form library and background worker (PELDEBEX.Client.Language, PELDEBEX.Client.Global, PELDEBEX.Library.*, PELDEBEX.Utils.*, PELDEBEX.Client.Framework.Generic.AsyncWorker).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +22,9 @@ namespace PELDEBEX.Client.Language
         public static event LanguageChangedDlg LanguageChanged;
 
         public static bool Enabled => true;
+
+        /// <summary>The shell's language switch: tells every open screen to label itself again.</summary>
+        public static void ChangeLanguage(string language) => LanguageChanged?.Invoke(null, language);
 
         public static string GetString(string key, params object[] args) =>
             args == null || args.Length == 0 ? key : string.Format(key, args);
