@@ -58,8 +58,8 @@ namespace PELDEBEX.Client.Framework.Shell
     [Module(DefaultModules.ContactPanel)]
     public class ContactPanel : PickerForm
     {
-        private readonly TextBox firstName_ = new TextBox { Name = "txtFirstName", Width = 150 };
-        private readonly TextBox lastName_ = new TextBox { Name = "txtLastName", Width = 150 };
+        private readonly TextBox firstName_ = new TextBox { Name = "txtFirstName", Width = 110 };
+        private readonly TextBox lastName_ = new TextBox { Name = "txtLastName", Width = 110 };
 
         public ContactPanel() : base("Select Contacts", All(DataStore.Current.Data.Contacts.Select(c => c.Id), EntityType.Contact))
         {
