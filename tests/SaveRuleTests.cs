@@ -46,8 +46,7 @@ namespace CompanyDetail.Tests
                 s.Edit("m_tbName").Text = name;
                 if (value.Contains("@"))
                 {
-                    Session.All<System.Windows.Forms.Button>(s.Find<PELDEBEX.Client.Entity.CompanyDetail.CtrlEmails>()).Single().PerformClick();
-                    Session.All<TextEdit>(s.Find<PELDEBEX.Client.Entity.CompanyDetail.CtrlEmails>()).Single().Text = value;
+                    AddEmail(s).Text = value;
                 }
                 else
                 {
@@ -70,9 +69,7 @@ namespace CompanyDetail.Tests
                     Session.Find<System.Windows.Forms.TextBox>(dialog, "txtFirstName").Text = "Jane";
                     Session.Find<System.Windows.Forms.TextBox>(dialog, "txtLastName").Text = "Roe";
                 }, "OK");
-                var emails = s.Find<PELDEBEX.Client.Entity.CompanyDetail.CtrlEmails>();
-                Session.All<System.Windows.Forms.Button>(emails).Single().PerformClick();
-                TextEdit email = Session.All<TextEdit>(emails).Single();
+                TextEdit email = AddEmail(s);
                 email.Text = "info@northwind.example.com";
                 Assert.Single(Session.Answer(() => s.Click("btnApply"), "OK"));
                 email.Text = "info@acme.example.com";
@@ -81,6 +78,14 @@ namespace CompanyDetail.Tests
                 Guid jane = s.Data.Contacts.Single(c => c.FirstName == "Jane" && c.LastName == "Roe").Id;
                 Assert.Equal(new[] { jane }, Session.Links(s.Stored("Acme").Company.Id, EntityType.Contact));
             }
+        }
+
+        /// <summary>Adds the only row of a new company's emails section and returns its editor.</summary>
+        private static TextEdit AddEmail(Session s)
+        {
+            var emails = s.Find<PELDEBEX.Client.Entity.CompanyDetail.CtrlEmails>();
+            Session.All<System.Windows.Forms.Button>(emails).Single().PerformClick();
+            return Session.All<TextEdit>(emails).Single();
         }
 
         [Fact]
