@@ -75,9 +75,9 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             m_pnlTable.Controls.Add(m_lblNameTip, 0, 0);
             m_pnlTable.Controls.Add(m_tbURL, 1, 1);
             m_pnlTable.Controls.Add(m_lblURLTip, 0, 1);
-            m_pnlTable.Controls.Add(m_lblContactsTip, 0, 4);
+            m_pnlTable.Controls.Add(m_lblContactsTip, 0, 3);
             m_pnlTable.Controls.Add(m_pnlCategories, 1, 4);
-            m_pnlTable.Controls.Add(m_lblCategoryTip, 0, 3);
+            m_pnlTable.Controls.Add(m_lblCategoryTip, 0, 4);
             m_pnlTable.Controls.Add(m_lblIsPurchasedTip, 0, 2);
             m_pnlTable.Controls.Add(m_pnlPriority, 1, 2);
             m_pnlTable.Controls.Add(m_tbName, 1, 0);
@@ -160,7 +160,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             // m_lblContactsTip
             // 
             m_lblContactsTip.Anchor = AnchorStyles.Left;
-            m_lblContactsTip.Location = new Point(0, 110);
+            m_lblContactsTip.Location = new Point(0, 84);
             m_lblContactsTip.Margin = new Padding(0);
             m_lblContactsTip.Name = "m_lblContactsTip";
             m_lblContactsTip.Size = new Size(56, 13);
@@ -203,7 +203,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             // m_lblCategoryTip
             // 
             m_lblCategoryTip.Anchor = AnchorStyles.Left;
-            m_lblCategoryTip.Location = new Point(0, 84);
+            m_lblCategoryTip.Location = new Point(0, 110);
             m_lblCategoryTip.Margin = new Padding(0);
             m_lblCategoryTip.Name = "m_lblCategoryTip";
             m_lblCategoryTip.Size = new Size(47, 13);

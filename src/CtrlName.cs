@@ -408,9 +408,9 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         {
             m_lblNameTip.Text = LanguageService.GetString(Client.Language.Resources.ResourceKeys.CompanyName);
             m_lblURLTip.Text = LanguageService.GetString(Client.Language.Resources.ResourceKeys.Website);
-            m_lblCategoryTip.Text = PELDEBEX.Client.Config.EntityName.ContactPlural + ":";
+            m_lblContactsTip.Text = PELDEBEX.Client.Config.EntityName.ContactPlural + ":";
             m_btnAddContacts.Text = LanguageService.GetString(Client.Language.Resources.ResourceKeys.Select, new object[] { PELDEBEX.Client.Config.EntityName.ContactPlural });
-            m_lblContactsTip.Text = PELDEBEX.Client.Config.EntityName.CategoryPlural + ":";
+            m_lblCategoryTip.Text = PELDEBEX.Client.Config.EntityName.CategoryPlural + ":";
             m_btnSelectCategory.Text = LanguageService.GetString(Client.Language.Resources.ResourceKeys.Select, new object[] { PELDEBEX.Client.Config.EntityName.CategoryPlural });
         }
         #endregion

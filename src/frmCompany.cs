@@ -1313,7 +1313,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                 return;
             }
 
-            if (_companyLong.Company.Id != entityItem.Id)
+            if (_companyLong?.Company.Id != entityItem.Id)
             {
                 return;
             }
@@ -1358,7 +1358,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                 return;
             }
 
-            if (entityItem.EntityType == EntityType.Company && entityItem.Id == _companyLong.Company.Id)
+            if (entityItem.EntityType == EntityType.Company && entityItem.Id == _companyLong?.Company.Id)
             {
                 _modified = false;
                 Close();

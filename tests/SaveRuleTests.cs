@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using DevExpress.XtraEditors;
+using PELDEBEX.Client.Access.Cache;
 using PELDEBEX.Client.Config;
 using PELDEBEX.Client.Framework;
 using PELDEBEX.Client.Framework.Entity.EntityDetail.EventArgs;
@@ -128,7 +129,7 @@ namespace CompanyDetail.Tests
         }
 
         [Fact]
-        public void ACompanyThatCannotBeReadLeavesAMessage()
+        public void ACompanyThatCannotBeReadLeavesAMessageAndTheFormIgnoresOtherCompaniesChanges()
         {
             using (var s = new Session().OpenData())
             {
@@ -138,6 +139,9 @@ namespace CompanyDetail.Tests
                     new LoadFormArgs(new PELDEBEX.ServerCluster.Object.Entity(EntityType.Company, Guid.NewGuid()))), "OK").Single();
                 Assert.Equal("ERROR", dialog.Caption);
                 Assert.Equal("Could not load selected company. Use <Refresh> to retry.", dialog.Text);
+                Shared.CompanyDB.Update(this, Shared.CompanyDB.Read(Session.Northwind));
+                Shared.CompanyDB.Delete(this, Session.Northwind);
+                Assert.False(form.IsDisposed);
             }
         }
 

@@ -531,10 +531,10 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			if (m_companyLong.PostAddresses.Count != 0)
 			{
 
-				// The company's default address is chosen with First(), which throws if addresses
-				// exist but none is marked as the default.
+				// The company's default address is chosen; when none is marked as the default, its
+				// first address is used.
 				PostAddress postAddressCurentCompany =
-					m_companyLong.PostAddresses.Where(t => t.IsDefault == true).First();
+					m_companyLong.PostAddresses.Where(t => t.IsDefault == true).FirstOrDefault() ?? m_companyLong.PostAddresses[0];
 
 				IEntityItem company =
 					Shared.CommonDB.GetEntityItem(new Entity(EntityType.Company,
@@ -863,19 +863,23 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			m_mode = Mode.Load;
 			LoadFormArgs args = (LoadFormArgs)e;
 			Guid CompanyId = args.Entity.Id;
+			bool checkedOut = false;
 
 			try
 			{
 				// CheckOut is called before Read so that the CheckoutUserId read back shows
 				// whether this user obtained the lock. If it did not, the form opens read-only
-				// through m_isEditable.
+				// through m_isEditable. A checkout taken before the read fails is released.
 				m_server.CompanyDB.CheckOut(CompanyId);
+				checkedOut = true;
 				m_companyLong = m_server.CompanyDB.Read(CompanyId);
 				LoadBusinessEntities();
 			}
 			catch (Exception ex)
 			{
 				m_logger.Error("Failed to read company from database!", ex);
+				if (checkedOut)
+					m_server.CompanyDB.CheckIn(CompanyId);
 				string strLastCaption = LanguageService.GetString("Common.Dialog.16");
 				PELDEBEXMessageBox.Show(ex.Message, strLastCaption);
 				return null;
@@ -1500,7 +1504,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			if (m_mode != Mode.Load)
 				return;
 
-			if (m_companyLong.Company.Id != entityItem.Id)
+			if (m_companyLong?.Company.Id != entityItem.Id)
 				return;
 
 			try
@@ -1540,7 +1544,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			if (m_mode != Mode.Load)
 				return;
 
-			if (entityItem.EntityType == EntityType.Company && entityItem.Id == m_companyLong.Company.Id)
+			if (entityItem.EntityType == EntityType.Company && entityItem.Id == m_companyLong?.Company.Id)
 			{
 				// Clearing the modified flag lets the form close without asking to save a record
 				// that has been removed.
