@@ -14,42 +14,12 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         CtrlEmails m_CtrlEmails;
         CtrlPhones m_CtrlPhones;
         CtrlAddresses m_CtrlAddresses;
-        CompanyNameChangedDelegate m_CompanyNameChanged;
         private CompanyDetailData m_Data;
         private IContainer components;
         private XtraScrollableControl m_Panel;
         private TableLayoutPanel m_TableLayout;
 
-        public event CompanyNameChangedDelegate CompanyNameChanged
-        {
-            add 
-            {
-                CompanyNameChangedDelegate _oldHandler, _newHandler;
-                _newHandler = m_CompanyNameChanged;
-                // Lock-free add: retry until no other thread has replaced the handler list between
-                // reading it and writing the combined list.
-                do
-                {
-                    _oldHandler = _newHandler;
-                    CompanyNameChangedDelegate _newComboHandler = (CompanyNameChangedDelegate)Delegate.Combine(_oldHandler, value);
-                    _newHandler = System.Threading.Interlocked.CompareExchange(
-                         ref m_CompanyNameChanged, _newComboHandler, _oldHandler);
-                } while (_newHandler != _oldHandler);
-            }
-            remove
-            {
-                CompanyNameChangedDelegate _oldHandler, _newHandler;
-                _newHandler = m_CompanyNameChanged;
-                // Same retry loop as add, so a concurrent add or remove is never lost.
-                do
-                {
-                    _oldHandler = _newHandler;
-                    CompanyNameChangedDelegate _newComboHandler = (CompanyNameChangedDelegate)Delegate.Remove(_oldHandler, value);
-                    _newHandler = System.Threading.Interlocked.CompareExchange(
-                         ref m_CompanyNameChanged, _newComboHandler, _oldHandler);
-                } while (_newHandler != _oldHandler);
-            }
-        }
+        public event CompanyNameChangedDelegate CompanyNameChanged;
 
         public CtrlDetails()
         {
@@ -96,9 +66,9 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         {
             // With no subscribers the field is null, so the name change is dropped instead of
             // being invoked.
-            if (m_CompanyNameChanged != null)
+            if (CompanyNameChanged != null)
             {
-                m_CompanyNameChanged(this, _e);
+                CompanyNameChanged(this, _e);
             }
         }
 
