@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Microsoft.Extensions.Logging;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
 using PELDEBEX.Client.Access.Cache;
@@ -43,7 +44,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
     [Module("Entity.CompanyDetail.Modules.frmCompany", AllowMultipleInstances = true)]
     public sealed class FrmCompany : BaseForm
     {
-        private static readonly Microsoft.Extensions.Logging.ILogger logger = PELDEBEX.Utils.Common.AppLogger.CreateLogger(System.Reflection.MethodBase.GetCurrentMethod()?.DeclaringType);
+        private static readonly ILogger logger = PELDEBEX.Utils.Common.AppLogger.CreateLogger(System.Reflection.MethodBase.GetCurrentMethod()?.DeclaringType);
 
         private readonly IClientImpl _server;
 
@@ -160,7 +161,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
             catch (System.Exception ex)
             {
-                Microsoft.Extensions.Logging.LoggerExtensions.LogError(logger, ex, "Version 1.0.0.0, Create a data from the office files", new object[] { });
+                logger.LogError(ex, "Version 1.0.0.0, Create a data from the office files");
                 PELDEBEXMessageBox.Show(LanguageService.GetString("An unexpected error has occurred. Additional information may be available after contacting for support."), LanguageService.GetString("WARNING"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
@@ -308,7 +309,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
             catch (System.Exception ex)
             {
-                Microsoft.Extensions.Logging.LoggerExtensions.LogError(logger, ex, "Error while get setting", new object[] { });
+                logger.LogError(ex, "Error while get setting");
             }
         }
         #endregion
@@ -405,7 +406,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
             catch (System.Exception ex)
             {
-                Microsoft.Extensions.Logging.LoggerExtensions.LogError(logger, ex, "Exception while display form company", new object[] { });
+                logger.LogError(ex, "Exception while display form company");
                 PELDEBEXMessageBox.Show(LanguageService.GetString("Could not load selected {0}. Use <Refresh> to retry.", PELDEBEX.Client.Config.EntityName.Company.ToLower()), LanguageService.GetString("ERROR"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return null;
             }
@@ -1014,7 +1015,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
             catch (System.Exception ex)
             {
-                Microsoft.Extensions.Logging.LoggerExtensions.LogError(logger, ex, "Error validate email addresses", new object[] { });
+                logger.LogError(ex, "Error validate email addresses");
                 PELDEBEXMessageBox.Show(LanguageService.GetString("Could not load selected {0}. Use <Refresh> to retry.", PELDEBEX.Client.Config.EntityName.Company.ToLower()), LanguageService.GetString("ERROR"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
@@ -1058,7 +1059,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
             catch (DatabaseException ex)
             {
-                Microsoft.Extensions.Logging.LoggerExtensions.LogError(logger, ex, "Data save fail", new object[] { });
+                logger.LogError(ex, "Data save fail");
 
                 TopMost = topMost;
                 if (ex.ErrorCode == ErrorCode.DuplicateKeyDetected)
@@ -1077,7 +1078,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
             catch (System.Exception ex)
             {
-                Microsoft.Extensions.Logging.LoggerExtensions.LogError(logger, ex, "Data save fail", new object[] { });
+                logger.LogError(ex, "Data save fail");
                 TopMost = topMost;
                 PELDEBEXMessageBox.Show(LanguageService.GetString("Could not insert the {0}.", PELDEBEX.Client.Config.EntityName.Company.ToLower()), LanguageService.GetString("ERROR"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
@@ -1324,7 +1325,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
             catch (System.Exception ex)
             {
-                Microsoft.Extensions.Logging.LoggerExtensions.LogError(logger, ex, "Exception while update contact", new object[] { });
+                logger.LogError(ex, "Exception while update contact");
                 PELDEBEXMessageBox.Show(LanguageService.GetString("Could not load selected {0}. Use <Refresh> to retry.", PELDEBEX.Client.Config.EntityName.Company.ToLower()), LanguageService.GetString("ERROR"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
