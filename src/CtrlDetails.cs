@@ -15,7 +15,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         CtrlPhones m_CtrlPhones;
         CtrlAddresses m_CtrlAddresses;
         private CompanyDetailData m_Data;
-        private IContainer components;
+        private IContainer components = null;
         private XtraScrollableControl m_Panel;
         private TableLayoutPanel m_TableLayout;
 

@@ -1627,7 +1627,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 
 		private System.ComponentModel.IContainer components = null;
 		private readonly IClientImpl m_server = ServerProvider.Server;
-		private new static readonly ILog m_logger = LogManager.GetLogger
+		private static readonly ILog m_logger = LogManager.GetLogger
 		(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
 		private CompanyLong m_companyLong;
