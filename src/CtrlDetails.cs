@@ -62,17 +62,17 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             new ScrollHelper(m_Panel).EnableScrollOnMouseWheel();
         }
 
-        private void OnCompanyNameChanged(object sender, string _e)
+        private void OnCompanyNameChanged(object sender, string companyName)
         {
             // With no subscribers the field is null, so the name change is dropped instead of
             // being invoked.
             if (CompanyNameChanged != null)
             {
-                CompanyNameChanged(this, _e);
+                CompanyNameChanged(this, companyName);
             }
         }
 
-        private void OnDesiredHeightChanged(object sender, int _e)
+        private void OnDesiredHeightChanged(object sender, int height)
         {
             TableLayoutPanelCellPosition _pos = m_TableLayout.GetCellPosition((Control)sender);
             // A control that is not placed in the table reports row -1; resizing stops here so
@@ -84,7 +84,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
 
             // The 4-pixel padding keeps a little space below each section's content; for example,
             // a content height of 59 sets the row to 63.
-            m_TableLayout.RowStyles[_pos.Row].Height = _e + 4;
+            m_TableLayout.RowStyles[_pos.Row].Height = height + 4;
             float _height = 0;
             // The table's height is the sum of every row style, spacer rows included, so the
             // scrollable panel sees the full content height and can scroll to the bottom.

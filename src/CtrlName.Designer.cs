@@ -23,9 +23,9 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         private DevExpress.XtraEditors.LabelControl m_lblContactsTip;
         private DevExpress.XtraEditors.LabelControl m_lblIsPurchasedTip;
         private Panel m_pnlPriority;
-        private DevExpress.XtraEditors.LabelControl labelControl1;
+        private DevExpress.XtraEditors.LabelControl m_lblPriorityTip;
         private DevExpress.XtraEditors.CheckEdit m_cbIsPurchased;
-        private DevExpress.XtraEditors.SpinEdit spinEdit1;
+        private DevExpress.XtraEditors.SpinEdit m_spnPriority;
         private DevExpress.XtraEditors.TextEdit m_tbURL;
 
         #region Component Designer generated code
@@ -50,8 +50,8 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             m_lblCategoryTip = new DevExpress.XtraEditors.LabelControl();
             m_lblIsPurchasedTip = new DevExpress.XtraEditors.LabelControl();
             m_pnlPriority = new Panel();
-            spinEdit1 = new DevExpress.XtraEditors.SpinEdit();
-            labelControl1 = new DevExpress.XtraEditors.LabelControl();
+            m_spnPriority = new DevExpress.XtraEditors.SpinEdit();
+            m_lblPriorityTip = new DevExpress.XtraEditors.LabelControl();
             m_cbIsPurchased = new DevExpress.XtraEditors.CheckEdit();
             m_tbName = new DevExpress.XtraEditors.TextEdit();
             m_pnlTable.SuspendLayout();
@@ -59,7 +59,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             ((System.ComponentModel.ISupportInitialize)m_tbURL.Properties).BeginInit();
             m_pnlCategories.SuspendLayout();
             m_pnlPriority.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)spinEdit1.Properties).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)m_spnPriority.Properties).BeginInit();
             ((System.ComponentModel.ISupportInitialize)m_cbIsPurchased.Properties).BeginInit();
             ((System.ComponentModel.ISupportInitialize)m_tbName.Properties).BeginInit();
             SuspendLayout();
@@ -223,8 +223,8 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             // m_pnlPriority
             // 
             m_pnlPriority.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            m_pnlPriority.Controls.Add(spinEdit1);
-            m_pnlPriority.Controls.Add(labelControl1);
+            m_pnlPriority.Controls.Add(m_spnPriority);
+            m_pnlPriority.Controls.Add(m_lblPriorityTip);
             m_pnlPriority.Controls.Add(m_cbIsPurchased);
             m_pnlPriority.Location = new Point(100, 52);
             m_pnlPriority.Margin = new Padding(0);
@@ -232,25 +232,25 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             m_pnlPriority.Size = new Size(443, 26);
             m_pnlPriority.TabIndex = 17;
             // 
-            // spinEdit1
+            // m_spnPriority
             // 
-            spinEdit1.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            spinEdit1.EditValue = new decimal(new int[] { 0, 0, 0, 0 });
-            spinEdit1.Location = new Point(180, 2);
-            spinEdit1.Name = "spinEdit1";
-            spinEdit1.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] { new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo) });
-            spinEdit1.Size = new Size(263, 20);
-            spinEdit1.TabIndex = 10;
+            m_spnPriority.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            m_spnPriority.EditValue = new decimal(new int[] { 0, 0, 0, 0 });
+            m_spnPriority.Location = new Point(180, 2);
+            m_spnPriority.Name = "m_spnPriority";
+            m_spnPriority.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] { new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo) });
+            m_spnPriority.Size = new Size(263, 20);
+            m_spnPriority.TabIndex = 10;
             // 
-            // labelControl1
+            // m_lblPriorityTip
             // 
-            labelControl1.Anchor = AnchorStyles.Left;
-            labelControl1.Location = new Point(82, 6);
-            labelControl1.Margin = new Padding(0, 3, 0, 3);
-            labelControl1.Name = "labelControl1";
-            labelControl1.Size = new Size(84, 13);
-            labelControl1.TabIndex = 9;
-            labelControl1.Text = "Priority";
+            m_lblPriorityTip.Anchor = AnchorStyles.Left;
+            m_lblPriorityTip.Location = new Point(82, 6);
+            m_lblPriorityTip.Margin = new Padding(0, 3, 0, 3);
+            m_lblPriorityTip.Name = "m_lblPriorityTip";
+            m_lblPriorityTip.Size = new Size(84, 13);
+            m_lblPriorityTip.TabIndex = 9;
+            m_lblPriorityTip.Text = "Priority";
             // 
             // m_cbIsPurchased
             // 
@@ -285,7 +285,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             m_pnlCategories.ResumeLayout(false);
             m_pnlPriority.ResumeLayout(false);
             m_pnlPriority.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)spinEdit1.Properties).EndInit();
+            ((System.ComponentModel.ISupportInitialize)m_spnPriority.Properties).EndInit();
             ((System.ComponentModel.ISupportInitialize)m_cbIsPurchased.Properties).EndInit();
             ((System.ComponentModel.ISupportInitialize)m_tbName.Properties).EndInit();
             ResumeLayout(false);

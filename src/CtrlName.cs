@@ -125,20 +125,20 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             // The new selection comes first. Entities of every other type are kept, while old
             // entities of type t are dropped, so this replaces the selection for one type only.
             // Contains skips entries that are already present.
-            List<Entity> entitys = new List<Entity>();
-            entitys.AddRange(entityList);
+            List<Entity> entities = new List<Entity>();
+            entities.AddRange(entityList);
             if (m_data.BusinessEntities != null)
             {
                 foreach (Entity it in m_data.BusinessEntities)
                 {
                     if (it.EntityType != t)
                     {
-                       if(!entitys.Contains(it))
-                        entitys.Add(it);
+                       if(!entities.Contains(it))
+                        entities.Add(it);
                     }
                 }
             }
-            m_data.BusinessEntities = entitys;
+            m_data.BusinessEntities = entities;
 
         }
         /// <summary>
@@ -191,17 +191,17 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                 }
             }
 
-            using (Framework.IModule cateogryPanel = Framework.ModuleInfoCollection.InstanceOf()[Framework.DefaultModules.CategoryPanel].CreateModule(
+            using (Framework.IModule categoryPanel = Framework.ModuleInfoCollection.InstanceOf()[Framework.DefaultModules.CategoryPanel].CreateModule(
                 new LoadOptionsArgs(true,false, false, false, false, new LoadOptionsArgs.MultiSelectOptions(true, entityItems), null, null, null, null), false))
             {
-                Library.FormLibrary.Common.CenterFormStartPosition((Form)cateogryPanel, Global.Global.FrmMain);
+                Library.FormLibrary.Common.CenterFormStartPosition((Form)categoryPanel, Global.Global.FrmMain);
 
-                if (cateogryPanel.ShowUI(true, null, false) != DialogResult.OK)
+                if (categoryPanel.ShowUI(true, null, false) != DialogResult.OK)
                     return;
 
                     // Whatever the picker returns replaces all category entities. Contacts and
                     // other types are preserved by UpdateData.
-                    List<Entity> entities = ((Framework.Default.EventArgs.ParameterEventArgs<IList<IEntityItem>>)Framework.Actions.PerformAction(cateogryPanel, Client.Framework.DefaultActions.GetSelectedItems, this, null))
+                    List<Entity> entities = ((Framework.Default.EventArgs.ParameterEventArgs<IList<IEntityItem>>)Framework.Actions.PerformAction(categoryPanel, Client.Framework.DefaultActions.GetSelectedItems, this, null))
                         .Value.Select(listItem => listItem.Entity).ToList();
                     UpdateData(EntityType.Category, entities);
 
@@ -253,8 +253,8 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                 {
                     if (entity.EntityType == EntityType.Contact)
                     {
-                        ContactItem category = Client.Access.Cache.Shared.ContactDB.ContactFromContactId(entity.Id);
-                        if (category != null) contacts.Add(category.FirstName + " " + category.LastName);
+                        ContactItem contact = Client.Access.Cache.Shared.ContactDB.ContactFromContactId(entity.Id);
+                        if (contact != null) contacts.Add(contact.FirstName + " " + contact.LastName);
                     }
                 }
             }
@@ -272,7 +272,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                 m_data.IsPurchased = m_cbIsPurchased.Checked;
                 // EditValue is unboxed straight to decimal, so it has to hold a boxed decimal. The
                 // designer default and the setter both put a decimal there.
-                m_data.Priority = (decimal)spinEdit1.EditValue;
+                m_data.Priority = (decimal)m_spnPriority.EditValue;
 
                 return this.m_data;
             }
@@ -288,7 +288,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                 m_tbURL.Text = string.IsNullOrEmpty(value.Website) ? string.Empty : value.Website.Trim();
 
                 m_cbIsPurchased.Checked = value.IsPurchased;
-                spinEdit1.EditValue = value.Priority;
+                m_spnPriority.EditValue = value.Priority;
 
                 UpdateContactToolTip();
                 UpdateCategoryToolTip();
@@ -353,23 +353,23 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
             else if(Global.Global.ShowPriority && !Global.Global.ShowIsPurchased)
             {
-                labelControl1.Parent = m_pnlTable;
-                labelControl1.Anchor = AnchorStyles.Left;
-                m_pnlTable.SetColumn(labelControl1, 0);
-                m_pnlTable.SetRow(labelControl1, m_pnlTable.GetRow(this.m_lblIsPurchasedTip));
-                spinEdit1.Left = 0;
-                spinEdit1.Width = m_pnlPriority.Width;
-                spinEdit1.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
+                m_lblPriorityTip.Parent = m_pnlTable;
+                m_lblPriorityTip.Anchor = AnchorStyles.Left;
+                m_pnlTable.SetColumn(m_lblPriorityTip, 0);
+                m_pnlTable.SetRow(m_lblPriorityTip, m_pnlTable.GetRow(this.m_lblIsPurchasedTip));
+                m_spnPriority.Left = 0;
+                m_spnPriority.Width = m_pnlPriority.Width;
+                m_spnPriority.Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right;
             }
 
 
             // Visibility is applied after the layout branch above, because that branch may already
-            // have moved labelControl1 into the table.
-            this.labelControl1.Visible = this.spinEdit1.Visible = Global.Global.ShowPriority;
+            // have moved m_lblPriorityTip into the table.
+            this.m_lblPriorityTip.Visible = this.m_spnPriority.Visible = Global.Global.ShowPriority;
             this.m_lblIsPurchasedTip.Visible = this.m_cbIsPurchased.Visible = Global.Global.ShowIsPurchased;
             m_cbIsPurchased.Top = heightDifOfCheckbox;
-            labelControl1.Top = heightDifOfLabel;
-            spinEdit1.Top = heightDifOfTextbox;
+            m_lblPriorityTip.Top = heightDifOfLabel;
+            m_spnPriority.Top = heightDifOfTextbox;
             m_btnAddContacts.Top = heightDifOfButton;
             m_tbContacts.Top = heightDifOfLabel;
             m_btnSelectCategory.Top = heightDifOfButton;

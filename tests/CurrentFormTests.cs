@@ -51,7 +51,7 @@ namespace CompanyDetail.Tests
                 Assert.Equal("Northwind Traders", s.Edit("m_tbName").Text);
                 Assert.Equal("http://northwind.example.com", s.Edit("m_tbURL").Text);
                 Assert.True(s.Find<CheckEdit>("m_cbIsPurchased").Checked);
-                Assert.Equal(3m, s.Find<SpinEdit>("spinEdit1").EditValue);
+                Assert.Equal(3m, s.Find<SpinEdit>("m_spnPriority").EditValue);
                 Assert.Equal(new[] { "info@northwind.example.com", "sales@northwind.example.com" }, s.Texts<CtrlEmails>());
                 Assert.Equal(new[] { "+44 20 7946 0001" }, s.Texts<CtrlPhones>());
                 Assert.Equal(new[] { "1 Market Street, London", "7 Dock Road, Hull" }, s.Texts<CtrlAddresses>());
@@ -90,7 +90,7 @@ namespace CompanyDetail.Tests
             s.Edit("m_tbName").Text = "Northwind Ltd";
             s.Edit("m_tbURL").Text = "http://northwind.example.net";
             s.Find<CheckEdit>("m_cbIsPurchased").Checked = false;
-            s.Find<SpinEdit>("spinEdit1").EditValue = 5m;
+            s.Find<SpinEdit>("m_spnPriority").EditValue = 5m;
             Assert.Equal("Company - Northwind Ltd Details*", s.Form.Text);
             s.Click("btnApply");
             Assert.Equal("Company - Northwind Ltd Details", s.Form.Text);
@@ -100,7 +100,7 @@ namespace CompanyDetail.Tests
             {
                 Assert.Equal("http://northwind.example.net", next.Edit("m_tbURL").Text);
                 Assert.False(next.Find<CheckEdit>("m_cbIsPurchased").Checked);
-                Assert.Equal(5m, next.Find<SpinEdit>("spinEdit1").EditValue);
+                Assert.Equal(5m, next.Find<SpinEdit>("m_spnPriority").EditValue);
             }
         }
 
