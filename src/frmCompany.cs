@@ -60,7 +60,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         private bool _modified = false;
         private Mode mode;
         private readonly EntityListConfig _config;
-        private string _oldCompanyAccount;
+        private string _companyName;
         private bool _ignoreModified;
         
         private UpdateEntityItemEventHandler _followUpdateEntityItem;
@@ -84,17 +84,17 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
 
         /// <summary>
         /// _ignoreModified is set around the setup so the title update inside
-        /// AddLanguageModifyCallback returns early, before the form has any data.
+        /// LoadLanguage returns early, before the form has any data.
         /// </summary>
         private void InitData()
         {
             _ignoreModified = true;
 
             btnApply.Enabled = false;
-            AddLanguageModifyCallback();
+            LoadLanguage();
             cmbChooseOption.Enabled = false;
             cmbChooseOption.SelectedIndex = 0;
-            AddComboboxOption();
+            SetCustomFieldTabName();
             lblCaption.UseMnemonic = false;
 
             _ignoreModified = false;
@@ -111,7 +111,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             Activated += ownerForm_Activated;
             Closing += ownerForm_Closing;
             FormClosed += ownerForm_FormClosed;
-            tcDetail.SelectedPageChanged += DtlTabControl_SelectedPageChanged;
+            tcDetail.SelectedPageChanged += tcDetail_SelectedPageChanged;
             chkTopMost.CheckedChanged += chkTopMost_CheckedChanged;
 
             btnApplyAndClose.Click += btn_Click;
@@ -137,7 +137,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             cmbChooseOption.Enabled = chkChooseOption.Checked;
         }
 
-        private void CreatePrimaryContactAndAddress()
+        private void CreateDocumentFromDefaultTemplate()
         {
             if (!CheckSave())
             {
@@ -148,16 +148,16 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             {
                 // Without a default company template nothing is generated; the user is told and
                 // the method returns.
-                MSWordTemplateLong mSWordTemplateLong = ServerProvider.Server.MSWordTemplateDB.ReadDefault(MSWordTemplateType.Company);
-                if (mSWordTemplateLong == null)
+                MSWordTemplateLong templateLong = ServerProvider.Server.MSWordTemplateDB.ReadDefault(MSWordTemplateType.Company);
+                if (templateLong == null)
                 {
                     PELDEBEXMessageBox.Show(LanguageService.GetString("No template is registered as a delault template."), LanguageService.GetString("INFORMATION"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     return;
                 }
 
-                IEntityItem itemEntityItem = PELDEBEX.Client.Access.Cache.Shared.CommonDB.GetEntityItem(new Entity(EntityType.Company, _companyLong.Company.Id));
+                IEntityItem company = PELDEBEX.Client.Access.Cache.Shared.CommonDB.GetEntityItem(new Entity(EntityType.Company, _companyLong.Company.Id));
                 MSWordDocument word = new MSWordDocument();
-                word.Populate(mSWordTemplateLong, itemEntityItem);
+                word.Populate(templateLong, company);
             }
             catch (System.Exception ex)
             {
@@ -173,15 +173,15 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                 return;
             }
             
-            EmailAddress emailAddresses = Client.Access.Cache.Shared.EmailAddressDB.ReadDefault(new Entity(EntityType.Company, _companyLong.Company.Id));
+            EmailAddress emailAddress = Client.Access.Cache.Shared.EmailAddressDB.ReadDefault(new Entity(EntityType.Company, _companyLong.Company.Id));
 
             // Without a default email address the email opens with no recipient.
             IList<EmailRecipient> recipients = new List<EmailRecipient>();
-            if (emailAddresses != null)
+            if (emailAddress != null)
             {
                 EmailRecipient recipient = new EmailRecipient();
                 recipient.Name = Access.Cache.Shared.GetEntityName(new Entity(EntityType.Company, _companyLong.Company.Id));
-                recipient.Address = emailAddresses.Email;
+                recipient.Address = emailAddress.Email;
                 recipients.Add(recipient);
             }
             PELDEBEX.Client.Framework.Actions.PerformAction(PELDEBEX.Client.Config.ModuleName.Email, PELDEBEX.Client.Config.ActionName.CreateEmail, Global.Global.FrmMain, new ComposeNewEmailEventArgs(recipients));
@@ -297,7 +297,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             LanguageService.LanguageChanged += new LanguageChangedDlg(LanguageService_LanguageChanged);
         }
 
-        private void AddComboboxOption()
+        private void SetCustomFieldTabName()
         {
             try
             {
@@ -438,7 +438,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
 
             // The title shows this name. It is kept up to date from the details control's
             // name-change event.
-            _oldCompanyAccount = _companyLong.Company.CompanyName;
+            _companyName = _companyLong.Company.CompanyName;
             UpdateFormTitle();
 
             return System.EventArgs.Empty;
@@ -479,7 +479,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         private void ownerForm_Load(object sender, System.EventArgs e)
         {
             tcDetail.SelectedTabPageIndex = 0;
-            DtlTabControl_SelectedPageChanged(null, null);
+            tcDetail_SelectedPageChanged(null, null);
         }
 
         private void ownerForm_Activated(object sender, System.EventArgs e)
@@ -487,7 +487,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             SetFocusInput();
         }
 
-        private void DtlTabControl_SelectedPageChanged(object sender, TabPageChangedEventArgs e)
+        private void tcDetail_SelectedPageChanged(object sender, TabPageChangedEventArgs e)
         {
             CreateControlIfItIsValid();
             SetFocusInput();
@@ -557,7 +557,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
 
         private void ctrlCompanyDetails_CompanyNameChanged(object sender, string newName)
         {
-            _oldCompanyAccount = newName;
+            _companyName = newName;
             UpdateFormTitle();
         }
 
@@ -573,7 +573,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
 
             lblEntity.Text = PELDEBEX.Client.Config.EntityName.Company;
-            if (string.IsNullOrEmpty(_oldCompanyAccount))
+            if (string.IsNullOrEmpty(_companyName))
             {
                 if (_modified)
                 {
@@ -588,14 +588,14 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
             else
             {
-                this.lblCaption.Text = this._oldCompanyAccount;
+                this.lblCaption.Text = this._companyName;
                 if (_modified)
                 {
-                    this.Text = $"{LanguageService.GetString("{0} - {1} Details", PELDEBEX.Client.Config.EntityName.Company, _oldCompanyAccount)}*";
+                    this.Text = $"{LanguageService.GetString("{0} - {1} Details", PELDEBEX.Client.Config.EntityName.Company, _companyName)}*";
                 }
                 else
                 {
-                    this.Text = $"{LanguageService.GetString("{0} - {1} Details", PELDEBEX.Client.Config.EntityName.Company, _oldCompanyAccount)}";
+                    this.Text = $"{LanguageService.GetString("{0} - {1} Details", PELDEBEX.Client.Config.EntityName.Company, _companyName)}";
                 }
             }
         }
@@ -705,7 +705,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
             else if (cmbChooseOption.SelectedIndex == 5)
             {
-                CreatePrimaryContactAndAddress();
+                CreateDocumentFromDefaultTemplate();
             }
         }
 
@@ -1006,9 +1006,9 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                     // per address is checked.
                     if ((_companyLong.Company.Id == System.Guid.Empty && entity != null) || (_companyLong.Company.Id != System.Guid.Empty && entity != null && (entity.EntityType != EntityType.Company || !(entity.Id == _companyLong.Company.Id))))
                     {
-                        IEntityItem EntityItem = PELDEBEX.Client.Access.Cache.Shared.CommonDB.GetEntityItem(entity);
-                        string entityname = PELDEBEX.Library.ClientLibrary.Entity.GetEntityName(entity.EntityType, true, false);
-                        PELDEBEXMessageBox.Show(this, LanguageService.GetString("Email address already in use by\n{0} : {1}", entityname, EntityItem.Name), LanguageService.GetString("WARNING"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        IEntityItem entityItem = PELDEBEX.Client.Access.Cache.Shared.CommonDB.GetEntityItem(entity);
+                        string entityName = PELDEBEX.Library.ClientLibrary.Entity.GetEntityName(entity.EntityType, true, false);
+                        PELDEBEXMessageBox.Show(this, LanguageService.GetString("Email address already in use by\n{0} : {1}", entityName, entityItem.Name), LanguageService.GetString("WARNING"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return false;
                     }
                 }
@@ -1373,14 +1373,14 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         {
             if (this.InvokeRequired)
             {
-                this.BeginInvoke((System.Action)AddLanguageModifyCallback);
+                this.BeginInvoke((System.Action)LoadLanguage);
                 return;
             }
 
-            AddLanguageModifyCallback();
+            LoadLanguage();
         }
         
-        private void AddLanguageModifyCallback()
+        private void LoadLanguage()
         {
             UpdateFormTitle();
             AddComboboxItem();
