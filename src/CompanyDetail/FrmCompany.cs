@@ -111,9 +111,9 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
             this.m_tpgComment = new DevExpress.XtraTab.XtraTabPage();
             this.m_lblEntityName = new DevExpress.XtraEditors.LabelControl();
             this.m_grpLine = new System.Windows.Forms.GroupBox();
-            this.groupBox2 = new System.Windows.Forms.GroupBox();
+            this.m_grpInnerLine = new System.Windows.Forms.GroupBox();
             this.m_lblEntityType = new DevExpress.XtraEditors.LabelControl();
-            this.groupBox1 = new System.Windows.Forms.GroupBox();
+            this.m_grpBottomLine = new System.Windows.Forms.GroupBox();
             this.m_chkPostAction = new DevExpress.XtraEditors.CheckEdit();
             this.m_cboPostAction = new DevExpress.XtraEditors.ComboBoxEdit();
             ((System.ComponentModel.ISupportInitialize)(this.m_chkTopMost.Properties)).BeginInit();
@@ -239,22 +239,22 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
             // 
             this.m_grpLine.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
 										| System.Windows.Forms.AnchorStyles.Right)));
-            this.m_grpLine.Controls.Add(this.groupBox2);
+            this.m_grpLine.Controls.Add(this.m_grpInnerLine);
             this.m_grpLine.Location = new System.Drawing.Point(12, 72);
             this.m_grpLine.Name = "m_grpLine";
             this.m_grpLine.Size = new System.Drawing.Size(744, 4);
             this.m_grpLine.TabIndex = 45;
             this.m_grpLine.TabStop = false;
             // 
-            // groupBox2
+            // m_grpInnerLine
             // 
-            this.groupBox2.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            this.m_grpInnerLine.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
-            this.groupBox2.Location = new System.Drawing.Point(0, 0);
-            this.groupBox2.Name = "groupBox2";
-            this.groupBox2.Size = new System.Drawing.Size(744, 4);
-            this.groupBox2.TabIndex = 45;
-            this.groupBox2.TabStop = false;
+            this.m_grpInnerLine.Location = new System.Drawing.Point(0, 0);
+            this.m_grpInnerLine.Name = "m_grpInnerLine";
+            this.m_grpInnerLine.Size = new System.Drawing.Size(744, 4);
+            this.m_grpInnerLine.TabIndex = 45;
+            this.m_grpInnerLine.TabStop = false;
             // 
             // m_lblEntityType
             // 
@@ -265,15 +265,15 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
             this.m_lblEntityType.TabIndex = 51;
             this.m_lblEntityType.Text = "Company";
             // 
-            // groupBox1
+            // m_grpBottomLine
             // 
-            this.groupBox1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
+            this.m_grpBottomLine.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
-            this.groupBox1.Location = new System.Drawing.Point(12, 666);
-            this.groupBox1.Name = "groupBox1";
-            this.groupBox1.Size = new System.Drawing.Size(746, 4);
-            this.groupBox1.TabIndex = 52;
-            this.groupBox1.TabStop = false;
+            this.m_grpBottomLine.Location = new System.Drawing.Point(12, 666);
+            this.m_grpBottomLine.Name = "m_grpBottomLine";
+            this.m_grpBottomLine.Size = new System.Drawing.Size(746, 4);
+            this.m_grpBottomLine.TabIndex = 52;
+            this.m_grpBottomLine.TabStop = false;
             // 
             // m_chkPostAction
             // 
@@ -300,7 +300,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
             this.ClientSize = new System.Drawing.Size(768, 723);
             this.Controls.Add(this.m_chkPostAction);
             this.Controls.Add(this.m_cboPostAction);
-            this.Controls.Add(this.groupBox1);
+            this.Controls.Add(this.m_grpBottomLine);
             this.Controls.Add(this.m_lblEntityType);
             this.Controls.Add(this.m_tclMain);
             this.Controls.Add(this.m_chkTopMost);
@@ -428,7 +428,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			AsyncWorker<IEntityItem[], string> printWorker = new PrintWorker();
 			printWorker.WorkerCompleted += new AsyncWorker<IEntityItem[], string>.WorkerCompletedDelegate(m_printWorker_WorkerCompleted);
 			printWorker.WorkerException +=
-				new AsyncWorker<IEntityItem[], string>.WorkerExceptionDelegate(m_printyWorker_WorkerException);
+				new AsyncWorker<IEntityItem[], string>.WorkerExceptionDelegate(m_printWorker_WorkerException);
 			printWorker.BeginRun(new IEntityItem[] {entityItem}, true, false, Global.Global.FrmMain);
 		}
 	    /// <summary>
@@ -436,7 +436,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 	    /// </summary>
 	    /// <param name="sender">The sender of the event.</param>
 	    /// <param name="ex">The exception that was raised by the worker.</param>
-	    private void m_printyWorker_WorkerException(object sender, Exception ex)
+	    private void m_printWorker_WorkerException(object sender, Exception ex)
 		{
 			m_logger.Error(ex);
 		}
@@ -533,7 +533,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 
 				// The company's default address is chosen; when none is marked as the default, its
 				// first address is used.
-				PostAddress postAddressCurentCompany =
+				PostAddress companyAddress =
 					m_companyLong.PostAddresses.Where(t => t.IsDefault == true).FirstOrDefault() ?? m_companyLong.PostAddresses[0];
 
 				IEntityItem company =
@@ -547,10 +547,10 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 
 				// The current user's own post address is used as the starting point for the map
 				// search.
-				string Address_Defaul_Login = Shared.UserDB.CurrentUserPublicInfo().PostAddress;
+				string loginAddressText = Shared.UserDB.CurrentUserPublicInfo().PostAddress;
 
-				PostAddress Address_Login = new PostAddress();
-				Address_Login.FullAddress = Address_Defaul_Login;
+				PostAddress loginAddress = new PostAddress();
+				loginAddress.FullAddress = loginAddressText;
 
 				Actions.PerformAction("Map.Modules.ctrlMain",
 				"Map.SupportedKeys.FindLocation",
@@ -558,8 +558,8 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 				   new FindLocationEventArgs(
 					   EntityType.Company,
 					   new IEntityItem[] { company },
-					   Address_Login,
-					   new PostAddress[] { postAddressCurentCompany }
+					   loginAddress,
+					   new PostAddress[] { companyAddress }
 
 					)
 				);
@@ -862,7 +862,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 		{
 			m_mode = Mode.Load;
 			LoadFormArgs args = (LoadFormArgs)e;
-			Guid CompanyId = args.Entity.Id;
+			Guid companyId = args.Entity.Id;
 			bool checkedOut = false;
 
 			try
@@ -870,16 +870,16 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 				// CheckOut is called before Read so that the CheckoutUserId read back shows
 				// whether this user obtained the lock. If it did not, the form opens read-only
 				// through m_isEditable. A checkout taken before the read fails is released.
-				m_server.CompanyDB.CheckOut(CompanyId);
+				m_server.CompanyDB.CheckOut(companyId);
 				checkedOut = true;
-				m_companyLong = m_server.CompanyDB.Read(CompanyId);
+				m_companyLong = m_server.CompanyDB.Read(companyId);
 				LoadBusinessEntities();
 			}
 			catch (Exception ex)
 			{
 				m_logger.Error("Failed to read company from database!", ex);
 				if (checkedOut)
-					m_server.CompanyDB.CheckIn(CompanyId);
+					m_server.CompanyDB.CheckIn(companyId);
 				string strLastCaption = LanguageService.GetString("Common.Dialog.16");
 				PELDEBEXMessageBox.Show(ex.Message, strLastCaption);
 				return null;
@@ -1616,8 +1616,8 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 		private DevExpress.XtraTab.XtraTabPage m_tpgCustomFields;
 		private DevExpress.XtraTab.XtraTabPage m_tpgComment;
 		private DevExpress.XtraTab.XtraTabPage m_tpgSocialNetwork;
-		private System.Windows.Forms.GroupBox groupBox2;
-		private System.Windows.Forms.GroupBox groupBox1;
+		private System.Windows.Forms.GroupBox m_grpInnerLine;
+		private System.Windows.Forms.GroupBox m_grpBottomLine;
 		private DevExpress.XtraEditors.CheckEdit m_chkPostAction;
 		private DevExpress.XtraEditors.ComboBoxEdit m_cboPostAction;
 		private CtrlDetails m_ctrlDetails;
