@@ -214,7 +214,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         /// </summary>
         private void UpdateCategoryToolTip()
         {
-            System.Collections.IList categories = new List<String>();
+            List<string> categories = new List<string>();
 
             if (m_data.BusinessEntities != null)                       /// Add the new categories name to the list
             {
@@ -228,7 +228,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                 }
             }
 
-            String[] temp = ((List<string>)categories).ToArray();
+            String[] temp = categories.ToArray();
             // An empty list shows as an empty string. The names are joined with ", ".
             m_tbCategories.Text = temp.Length == 0 ? string.Empty : string.Join(", ", temp);
         }
@@ -238,7 +238,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         /// </summary>
         private void UpdateContactToolTip()
         {
-            System.Collections.IList contacts = new List<String>();
+            List<string> contacts = new List<string>();
 
             // The pending contact, if it has a non-empty text, is listed ahead of the linked
             // contacts.
@@ -259,7 +259,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                 }
             }
 
-            String[] temp = ((List<string>)contacts).ToArray();
+            String[] temp = contacts.ToArray();
             m_tbContacts.Text = temp.Length == 0 ? string.Empty : string.Join(", ", temp);
         }
         #endregion
@@ -342,7 +342,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             // are resized.
             for (int i = 0; i < m_pnlTable.RowStyles.Count - 1; i++)
             {
-                m_pnlTable.RowStyles[i].Height = heightOfTextbox + 6;
+                m_pnlTable.RowStyles[i].Height = newRowHeight;
             }
 
             // With both optional fields off, the purchased/priority row collapses to zero height

@@ -178,9 +178,9 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
             this.m_tclMain.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                         | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
-            this.m_tclMain.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(235)))), ((int)(((byte)(236)))), ((int)(((byte)(239)))));
+            this.m_tclMain.Appearance.BackColor = System.Drawing.Color.FromArgb(235, 236, 239);
             this.m_tclMain.Appearance.Options.UseBackColor = true;
-            this.m_tclMain.AppearancePage.Header.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(235)))), ((int)(((byte)(236)))), ((int)(((byte)(239)))));
+            this.m_tclMain.AppearancePage.Header.BackColor = System.Drawing.Color.FromArgb(235, 236, 239);
             this.m_tclMain.AppearancePage.Header.Options.UseBackColor = true;
             this.m_tclMain.HeaderAutoFill = DevExpress.Utils.DefaultBoolean.False;
             this.m_tclMain.Location = new System.Drawing.Point(12, 92);
@@ -507,7 +507,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 					m_companyLong.Company.Id));
 
 				MSWordDocument msWordDocument = new MSWordDocument();
-				string filepath = msWordDocument.Populate(templateLong, company);
+				msWordDocument.Populate(templateLong, company);
 			}
 			catch (Exception ex)
 			{
@@ -886,7 +886,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			}
 
 			// Every tab control takes its IsEnabled from this flag in LoadData.
-			m_isEditable = m_companyLong.Company.CheckoutUserId == Global.Global.LoginUserId ? true : false;
+			m_isEditable = m_companyLong.Company.CheckoutUserId == Global.Global.LoginUserId;
 			if (m_companyLong.IMAccount == null)
 				m_companyLong.IMAccount = new IMAccount { EntityId = m_companyLong.Company.Id, EntityType = EntityType.Company };			
 			// Passing an UpdateUrl marks the form dirty straight away, so the new homepage is
