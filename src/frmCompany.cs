@@ -883,7 +883,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             {
                 if (_ctrlCustomFields != null && _companyLong != null)
                 {
-                    _companyLong.Extension = (CompanyExtension) _ctrlCustomFields.Data.Extension;
+                    _companyLong.Extension = _ctrlCustomFields.Data.Extension;
                 }
             }
             else if (tabPage == tabComment)

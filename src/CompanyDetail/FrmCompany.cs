@@ -1283,7 +1283,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail.CompanyDetail
 			{
 				if (m_ctrlCustomFields != null)
 					if (m_companyLong != null)
-						m_companyLong.Extension = (CompanyExtension)m_ctrlCustomFields.Data.Extension;
+						m_companyLong.Extension = m_ctrlCustomFields.Data.Extension;
 			}
 			else if (tabPage == m_tpgComment)
 			{
