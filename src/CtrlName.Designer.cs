@@ -14,11 +14,11 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         private DevExpress.XtraEditors.LabelControl m_lblNameTip;
         private DevExpress.XtraEditors.LabelControl m_lblURLTip;
         private System.Windows.Forms.Panel m_pnlCategories;
-        private DevExpress.XtraEditors.LabelControl m_tbCategories;
+        private DevExpress.XtraEditors.LabelControl m_lblCategories;
         private DevExpress.XtraEditors.SimpleButton m_btnSelectCategory;
         private DevExpress.XtraEditors.LabelControl m_lblCategoryTip;
         private System.Windows.Forms.Panel m_pnlContacts;
-        private DevExpress.XtraEditors.LabelControl m_tbContacts;
+        private DevExpress.XtraEditors.LabelControl m_lblContacts;
         private DevExpress.XtraEditors.SimpleButton m_btnAddContacts;
         private DevExpress.XtraEditors.LabelControl m_lblContactsTip;
         private DevExpress.XtraEditors.LabelControl m_lblIsPurchasedTip;
@@ -38,14 +38,14 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         {
             m_pnlTable = new System.Windows.Forms.TableLayoutPanel();
             m_pnlContacts = new System.Windows.Forms.Panel();
-            m_tbContacts = new DevExpress.XtraEditors.LabelControl();
+            m_lblContacts = new DevExpress.XtraEditors.LabelControl();
             m_btnAddContacts = new DevExpress.XtraEditors.SimpleButton();
             m_lblNameTip = new DevExpress.XtraEditors.LabelControl();
             m_tbURL = new DevExpress.XtraEditors.TextEdit();
             m_lblURLTip = new DevExpress.XtraEditors.LabelControl();
             m_lblContactsTip = new DevExpress.XtraEditors.LabelControl();
             m_pnlCategories = new System.Windows.Forms.Panel();
-            m_tbCategories = new DevExpress.XtraEditors.LabelControl();
+            m_lblCategories = new DevExpress.XtraEditors.LabelControl();
             m_btnSelectCategory = new DevExpress.XtraEditors.SimpleButton();
             m_lblCategoryTip = new DevExpress.XtraEditors.LabelControl();
             m_lblIsPurchasedTip = new DevExpress.XtraEditors.LabelControl();
@@ -98,7 +98,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             // m_pnlContacts
             // 
             m_pnlContacts.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            m_pnlContacts.Controls.Add(m_tbContacts);
+            m_pnlContacts.Controls.Add(m_lblContacts);
             m_pnlContacts.Controls.Add(m_btnAddContacts);
             m_pnlContacts.Location = new Point(100, 78);
             m_pnlContacts.Margin = new Padding(0);
@@ -106,15 +106,15 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             m_pnlContacts.Size = new Size(443, 26);
             m_pnlContacts.TabIndex = 3;
             // 
-            // m_tbContacts
+            // m_lblContacts
             // 
-            m_tbContacts.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            m_tbContacts.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
-            m_tbContacts.Location = new Point(126, 8);
-            m_tbContacts.Margin = new Padding(0);
-            m_tbContacts.Name = "m_tbContacts";
-            m_tbContacts.Size = new Size(317, 13);
-            m_tbContacts.TabIndex = 1;
+            m_lblContacts.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            m_lblContacts.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
+            m_lblContacts.Location = new Point(126, 8);
+            m_lblContacts.Margin = new Padding(0);
+            m_lblContacts.Name = "m_lblContacts";
+            m_lblContacts.Size = new Size(317, 13);
+            m_lblContacts.TabIndex = 1;
             // 
             // m_btnAddContacts
             // 
@@ -170,7 +170,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             // m_pnlCategories
             // 
             m_pnlCategories.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            m_pnlCategories.Controls.Add(m_tbCategories);
+            m_pnlCategories.Controls.Add(m_lblCategories);
             m_pnlCategories.Controls.Add(m_btnSelectCategory);
             m_pnlCategories.Location = new Point(100, 104);
             m_pnlCategories.Margin = new Padding(0);
@@ -178,15 +178,15 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             m_pnlCategories.Size = new Size(443, 26);
             m_pnlCategories.TabIndex = 4;
             // 
-            // m_tbCategories
+            // m_lblCategories
             // 
-            m_tbCategories.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            m_tbCategories.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
-            m_tbCategories.Location = new Point(126, 5);
-            m_tbCategories.Margin = new Padding(0);
-            m_tbCategories.Name = "m_tbCategories";
-            m_tbCategories.Size = new Size(317, 13);
-            m_tbCategories.TabIndex = 11;
+            m_lblCategories.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            m_lblCategories.AutoSizeMode = DevExpress.XtraEditors.LabelAutoSizeMode.Vertical;
+            m_lblCategories.Location = new Point(126, 5);
+            m_lblCategories.Margin = new Padding(0);
+            m_lblCategories.Name = "m_lblCategories";
+            m_lblCategories.Size = new Size(317, 13);
+            m_lblCategories.TabIndex = 11;
             // 
             // m_btnSelectCategory
             // 

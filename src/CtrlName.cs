@@ -47,8 +47,8 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
         {
             // Mnemonics are turned off so an '&' in a contact or category name is shown as typed,
             // not as an underline.
-            m_tbContacts.UseMnemonic = false;
-            m_tbCategories.UseMnemonic = false;
+            m_lblContacts.UseMnemonic = false;
+            m_lblCategories.UseMnemonic = false;
             LoadLanguage();
         }
 
@@ -230,7 +230,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
 
             String[] temp = categories.ToArray();
             // An empty list shows as an empty string. The names are joined with ", ".
-            m_tbCategories.Text = temp.Length == 0 ? string.Empty : string.Join(", ", temp);
+            m_lblCategories.Text = temp.Length == 0 ? string.Empty : string.Join(", ", temp);
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             }
 
             String[] temp = contacts.ToArray();
-            m_tbContacts.Text = temp.Length == 0 ? string.Empty : string.Join(", ", temp);
+            m_lblContacts.Text = temp.Length == 0 ? string.Empty : string.Join(", ", temp);
         }
         #endregion
         public override CompanyDetailData Data
@@ -371,9 +371,9 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
             m_lblPriorityTip.Top = heightDifOfLabel;
             m_spnPriority.Top = heightDifOfTextbox;
             m_btnAddContacts.Top = heightDifOfButton;
-            m_tbContacts.Top = heightDifOfLabel;
+            m_lblContacts.Top = heightDifOfLabel;
             m_btnSelectCategory.Top = heightDifOfButton;
-            m_tbCategories.Top = heightDifOfLabel;
+            m_lblCategories.Top = heightDifOfLabel;
 
             // The table height is set to the sum of the row heights so the control can report an
             // exact height. With the designer rows this is 5 × 26 + 5 = 135.

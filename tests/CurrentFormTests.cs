@@ -33,7 +33,7 @@ namespace CompanyDetail.Tests
         {
             using (var s = Session.Start("new", "contact", "Maria Anders"))
             {
-                Assert.Equal("Maria Anders", s.Find<LabelControl>("m_tbContacts").Text);
+                Assert.Equal("Maria Anders", s.Find<LabelControl>("m_lblContacts").Text);
                 s.Edit("m_tbName").Text = "Fabrikam";
                 s.Click("btnApply");
 
@@ -55,8 +55,8 @@ namespace CompanyDetail.Tests
                 Assert.Equal(new[] { "info@northwind.example.com", "sales@northwind.example.com" }, s.Texts<CtrlEmails>());
                 Assert.Equal(new[] { "+44 20 7946 0001" }, s.Texts<CtrlPhones>());
                 Assert.Equal(new[] { "1 Market Street, London", "7 Dock Road, Hull" }, s.Texts<CtrlAddresses>());
-                Assert.Equal("Maria Anders", s.Find<LabelControl>("m_tbContacts").Text);
-                Assert.Equal("Clients/Key accounts", s.Find<LabelControl>("m_tbCategories").Text);
+                Assert.Equal("Maria Anders", s.Find<LabelControl>("m_lblContacts").Text);
+                Assert.Equal("Clients/Key accounts", s.Find<LabelControl>("m_lblCategories").Text);
                 Assert.Equal("Company - Northwind Traders Details", s.Form.Text);
                 Assert.False(s.Find<SimpleButton>("btnApply").Enabled);
                 Assert.Equal("Save && &Close", s.Find<SimpleButton>("btnApplyAndClose").Text);
@@ -132,7 +132,7 @@ namespace CompanyDetail.Tests
             using (var s = Session.Start("load", "Northwind Traders"))
             {
                 Session.Answer(() => s.Click("m_btnSelectCategory"), dialog => Tick(dialog, "Suppliers"), "OK");
-                Assert.Equal("Clients/Key accounts, Suppliers", s.Find<LabelControl>("m_tbCategories").Text);
+                Assert.Equal("Clients/Key accounts, Suppliers", s.Find<LabelControl>("m_lblCategories").Text);
                 Assert.True(s.Find<SimpleButton>("btnApply").Enabled);
                 s.Click("btnApply");
 
@@ -163,13 +163,13 @@ namespace CompanyDetail.Tests
                     Session.Find<TextBox>(dialog, "txtFirstName").Text = "Nina";
                     Session.Find<TextBox>(dialog, "txtLastName").Text = "Novak";
                 }, "OK");
-                Assert.Equal("Nina Novak, Maria Anders, Thomas Hardy", s.Find<LabelControl>("m_tbContacts").Text);
+                Assert.Equal("Nina Novak, Maria Anders, Thomas Hardy", s.Find<LabelControl>("m_lblContacts").Text);
                 s.Click("btnApply");
 
                 Guid nina = s.Data.Contacts.Single(c => c.FirstName == "Nina" && c.LastName == "Novak").Id;
                 Assert.Equal(new[] { Session.Maria, Session.Thomas, nina }.OrderBy(id => id), Session.Links(Session.Northwind, EntityType.Contact));
                 Assert.Contains(nina, Shared.EntityRelationDB.ListAllIds(EntityType.Category, Session.KeyAccounts, EntityType.Contact, PELDEBEX.ServerCluster.Common.EntityRelationType.Drop));
-                Assert.Equal("Maria Anders, Thomas Hardy, Nina Novak", s.Find<LabelControl>("m_tbContacts").Text);
+                Assert.Equal("Maria Anders, Thomas Hardy, Nina Novak", s.Find<LabelControl>("m_lblContacts").Text);
             }
         }
 
