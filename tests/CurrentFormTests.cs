@@ -10,7 +10,7 @@ using Xunit;
 
 namespace CompanyDetail.Tests
 {
-    /// <summary>One test a job of the current company form, driven as a user drives it.</summary>
+    /// <summary>What the current company form does, each driven as a user drives it.</summary>
     public class CurrentFormTests
     {
         [Fact]

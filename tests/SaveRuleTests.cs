@@ -11,7 +11,7 @@ using Xunit;
 
 namespace CompanyDetail.Tests
 {
-    /// <summary>The rules a save goes through, and the settings and branches the jobs rest on.</summary>
+    /// <summary>The rules a save goes through, and the settings and branches they rest on.</summary>
     public class SaveRuleTests
     {
         [Theory]
