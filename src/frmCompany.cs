@@ -1004,7 +1004,7 @@ namespace PELDEBEX.Client.Entity.CompanyDetail
                     // blocks the save. For an existing record, only a company with a different Id
                     // blocks it, so the record's own addresses pass. Only the first company match
                     // per address is checked.
-                    if ((_companyLong.Company.Id == System.Guid.Empty && entity != null) || (_companyLong.Company.Id != System.Guid.Empty && entity != null && (entity.EntityType != EntityType.Company || !(entity.Id == _companyLong.Company.Id))))
+                    if ((_companyLong.Company.Id == System.Guid.Empty && entity != null) || (_companyLong.Company.Id != System.Guid.Empty && entity != null && (entity.EntityType != EntityType.Company || entity.Id != _companyLong.Company.Id)))
                     {
                         IEntityItem entityItem = PELDEBEX.Client.Access.Cache.Shared.CommonDB.GetEntityItem(entity);
                         string entityName = PELDEBEX.Library.ClientLibrary.Entity.GetEntityName(entity.EntityType, true, false);
